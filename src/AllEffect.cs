@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class AllEffect : MonoBehaviour {
+
+    private void EndingAnim()
+    {
+        Destroy(this.gameObject);
+    }
+
+}

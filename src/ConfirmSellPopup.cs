@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ConfirmSellPopup : PopupScreen {
+	public Text sellPrice;
+	
+	public override void Show(bool isShow) {
+		base.Show(isShow);
+		
+		sellPrice.text = Common.Utils.MoneyString(PlayerData.curPriceForFuseOrSell);
+	}
+	
+	public void sellButtonListener() {
+		int tit = PlayerData.curPriceForFuseOrSell;
+		
+		PlayerData.ReceiveMoney(PlayerData.curPriceForFuseOrSell);
+		PlayerData.RemoveMonsterFromInventory(PlayerData.curChosenMonsterIndex);
+		
+		PlayerData.RearrangeInventory();
+		
+		MainScreen.Instance.GoToMessageReward();
+		RewardPopup.Instance.SetComment("You got "+ tit +" golds", 30);
+		
+		closeButtonListener();
+	}
+
+	public void cancelButtonListener() {
+		closeButtonListener();
+		MainScreen.Instance.GoToMonsterStatus();
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Facebook.MiniJSON;
+
+public class ShopCharacterScreen : MenuScreen {
+
+	public void characterButtonListener(){
+		MainScreen.Instance.GoToShopCharacter();
+	}
+
+	public void gemButtonListener(){
+		MainScreen.Instance.GoToShopGem();
+	}
+	
+	public void monsterButtonListener(){
+		MainScreen.Instance.GoToShopMonster();
+	}
+	
+}
