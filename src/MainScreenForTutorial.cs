@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using Common;
 using System.Xml.Schema;
 using System.Xml.XPath;
-using DG.Tweening;
 using Dictionary;
 
 public class MainScreenForTutorial : MainScreen {

@@ -5,7 +5,6 @@ using Common;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Schema;
 using System.Xml.XPath;
-using DG.Tweening;
 using Dictionary;
 
 public class MissionScreen : MenuScreen {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using Common.Constant;
 using UnityEngine.SceneManagement;
 
 public class ShopGemScreen : MenuScreen 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common;
-using Common.Constant;
 
 public class ShopGoldScreen : MenuScreen 
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Common;
-using Common.Constant;
 using System;
 using UnityEngine.SceneManagement;
 

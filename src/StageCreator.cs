@@ -13,7 +13,6 @@ using Monster;
 
 using Common;
 
-using Obstacle; 
 
 public class StageCreator : MonoBehaviour {
 

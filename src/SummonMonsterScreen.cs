@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using Common;
-using Common.Constant;
 using System.Collections.Generic;
 
 public class SummonMonsterScreen : MonoBehaviour

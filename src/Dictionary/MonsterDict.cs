@@ -1,5 +1,4 @@
 using RenleLia;
-using TileSpell;
 
 namespace Dictionary
 {
