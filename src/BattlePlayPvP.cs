@@ -17,6 +17,7 @@ public class BattlePlayPvP : BattlePlay {
 			return;
 		} else {
 			PvPInstance = this;
+			instance = this;
 		}
 	}
 

@@ -56,6 +56,11 @@ public class MainScreen : MonoBehaviour
     protected const int STATE_SUCCESS_INBOX = 7;
     protected const int STATE_TRY_GENERATE_AGAIN = 8;
 
+    public static class ERROR_TYPE
+    {
+        public const int CONNECT_PVP = Common.Utils.MESSAGE_SERVER_DISCON;
+    }
+
     public GameObject[] lifes;
     public GameObject[] fires;
     public Image barXP;
@@ -838,7 +843,7 @@ public class MainScreen : MonoBehaviour
                 SuccessServiceContinue();
                 break;
             case STATE_FAIL_TRANS:
-                SuccessServiceContinue();
+                FailTransaction();
                 break;
             case STATE_SUCCESS_INBOX:
                 SuccessGetAllInbox();
@@ -2543,10 +2548,10 @@ public class MainScreen : MonoBehaviour
                 newCode = "25_gem_for_first_buyer_promo";
                 break;
             case 36:
-                newCode = "25_gem_for_first_buyer_promo";
+                newCode = "promo_for_5_times_loyal_buyer";
                 break;
             case 37:
-                newCode = "25_gem_for_first_buyer_promo";
+                newCode = "golden_buyer_promo";
                 break;
         }
         RealPurchaseManager.Instance.PurchaseProduct(newCode);

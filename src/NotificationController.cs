@@ -26,7 +26,9 @@ public class NotificationController
 	public static void RegisterDevice() {}
 
 
-	public static void LoadLastMessage() {}
+	public static void LoadLastMessage() {
+		LoadLaunchNotification ();
+	}
 
 
 	public static void LocalNitificationsListExample() {}

@@ -26,6 +26,14 @@ public class RealPurchaseManager : MonoBehaviour {
 		}
 	}
 
+	void OnDisable()
+	{
+		AndroidInAppPurchaseManager.ActionBillingSetupFinished -= OnBillingConnected;
+		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished -= OnRetriveProductsFinised;
+		AndroidInAppPurchaseManager.ActionProductPurchased -= OnProductPurchased;
+		AndroidInAppPurchaseManager.ActionProductConsumed -= OnProductConsumed;
+	}
+
 	public void InitializeStore() {
 		_isInited = false;
 		
@@ -208,6 +216,7 @@ public class RealPurchaseManager : MonoBehaviour {
 		float valuePrice = p.Price;
 		
 		SetReward (totalGem, id);
+		MainScreen.Instance.InsertTransactionToCloud (purchase.SKU, valuePrice, isoCurrencyCode);
 	}
 
 	protected void SetReward(int totalGem, int type) {
@@ -217,5 +226,6 @@ public class RealPurchaseManager : MonoBehaviour {
 		PlayerData.ReceiveGem (totalGem);
 		
 		MainScreen.Instance.GoToMessageReward();
+		RewardPopup.Instance.SetComment ("You got " + totalGem + " gems", type);
 	}
 }

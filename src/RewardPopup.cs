@@ -145,7 +145,7 @@ public class RewardPopup : PopupScreen
 			}
 		}
 
-		if(type == 38)
+		else if(type == 38)
 		{
 			SFXObject.Instance.PlaySoundButton();
 			Common.Utils.SaveData();

@@ -26,6 +26,8 @@ public class SplashScreen : MonoBehaviour {
 		imgCover.color = colImage;
 
 		AdsHelper.Instance.Init ();
+		NotificationController.RegisterDevice ();
+		NotificationController.LoadLastMessage ();
 	}
 
 	void Update ()

@@ -24,7 +24,7 @@ namespace Common{
 		protected int indexEnemy;
 		protected bool resultPlay;
 		public List<GameObject>  EffectHIt = new List<GameObject>();
-		private static BattlePlay instance = null;
+		protected static BattlePlay instance = null;
 		public GameObject BGPlace;
 
 		protected bool isAutoSummonBoss;

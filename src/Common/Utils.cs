@@ -382,7 +382,7 @@ namespace Common
                 PlayerData.isnew_inventory[i] = (monsterUnlocked[i] == "1") ? true : false;
             }
             monsterUnlocked = Utils.SplitArrayString(nSaveData.stageStars);
-            for (int i = 0; i < totalMonsters; i++)
+            for (int i = 0; i < StageData.starStage.Length; i++)
             {
                 if (i >= monsterUnlocked.Length) continue;
                 int val = -1;
