@@ -96,6 +96,9 @@ public static class Program
 	{
 		foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
 			Console.WriteLine("  " + text.gameObject.name + ": " + Flat(text.text));
+		foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>())
+			if (image.fillAmount < 1)
+				Console.WriteLine("  " + image.gameObject.name + ": " + Math.Round(image.fillAmount * 100) + "% filled");
 	}
 
 	static MonoBehaviour Find(string target)

@@ -7,10 +7,22 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class BattleTests
+public class BattleTests : IDisposable
 {
 	List<string> errors = new List<string>();
 	List<string> texts = new List<string>();
+
+	// the stage progress a battle leaves behind is not for the other tests
+	public void Dispose()
+	{
+		Engine.log = null;
+		Engine.textChanged = null;
+		StageData.statusStageType = StageData.NORMAL_STAGE;
+		StageData.totalUnlockedLevel = 1;
+		StageData.starStage = new int[300];
+		StageData.starHalloween = new int[45];
+		StageData.RefreshStageData();
+	}
 
 	// the game as the title screen leaves it (offline), with the singletons kept across scenes
 	void Prepare(int level)

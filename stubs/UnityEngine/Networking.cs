@@ -18,7 +18,7 @@ using System.Threading;
 namespace UnityEngine
 {
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15, TooManyConnectedPlayers = 18 }
-	public enum MasterServerEvent { RegistrationFailedGameName, RegistrationFailedGameType, RegistrationFailedNoServer, RegistrationSucceeded, HostListReceived }
+	public enum MasterServerEvent { RegistrationSucceeded, HostListReceived }
 	public enum RPCMode { Server, Others }
 
 	[AttributeUsage(AttributeTargets.Method)]
@@ -225,13 +225,9 @@ namespace UnityEngine
 		static HostData[] hostList = new HostData[0];
 		static string registered;
 
+		// this process's server (Network.InitializeServer) joins the list
 		public static void RegisterHost(string gameTypeName, string gameName, string comment)
 		{
-			Network.StartPump();
-			if (!Network.isServer) {
-				Network.Post("OnMasterServerEvent", MasterServerEvent.RegistrationFailedNoServer);
-				return;
-			}
 			registered = Network.guid;
 			string entry = string.Join("\t", registered, gameTypeName, gameName, Network.endPoint.Address, Network.endPoint.Port, Environment.ProcessId);
 			Edit(lines => { lines.RemoveAll(l => l.StartsWith(registered + "\t")); lines.Add(entry); });

@@ -72,11 +72,9 @@ namespace UnityEngine
 
 		public void SetActive(bool value)
 		{
-			if (self == value) return;
 			bool was = activeInHierarchy;
 			self = value;
-			if (was == activeInHierarchy) return;
-			Engine.Refresh(this);
+			if (was != activeInHierarchy) Engine.Refresh(this);
 			if (value && Engine.activated != null) Engine.activated(this);
 		}
 
