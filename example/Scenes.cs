@@ -52,7 +52,6 @@ public static class Scenes
 			{ "BriefingScreen.teamCamera", typeof(TeamShow) },
 			{ "MonsterUpgradeScreen.fusionCamera", typeof(FusionShow) },
 			// battle (windows the battle switches on as GameObjects)
-			{ "BattleScreen.missionScreen", typeof(ScreenMission) },
 			{ "BattleScreen.pauseScreen", typeof(PausePopUp) },
 		};
 
@@ -105,18 +104,20 @@ public static class Scenes
 	}
 }
 
-// What the battle scenes' objects hold in Unity's scene file: the battle camera's name (Monsters finds it) and the two totems,
-// which strike what comes near.
+// What the battle scenes' objects hold in Unity's scene file: the briefing window (PvP's is PvPMissionPopup), the battle camera's
+// name (Monsters finds it) and the two totems, which strike what comes near.
 public class BattleSceneData : MonoBehaviour
 {
 	void Awake()
 	{
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "GameArea2")
+			BattleScreen.Instance.missionScreen.AddComponent<ScreenMission>();
 		BattlePlay battle = FindObjectOfType<BattlePlay>();
 		battle.cameraBattle.name = "BattleCamera";
 		foreach (GameObject shaman in new GameObject[] { battle.shamanPlayer, battle.shamanEnemy }) {
 			Monster.Monsters totem = shaman.GetComponent<Monster.Monsters>();
 			totem.thisIsTotem = true;
-			totem.range = 2;
+			totem.range = 1;
 			totem.attackSpeed = 3;
 			totem.enemyMonster = shaman == battle.shamanEnemy;
 		}

@@ -83,12 +83,6 @@ public class CharacterUpgradeScreen : MenuScreen
         thunderMax.SetActive(lvThunder >= 5);
         healMax.SetActive(lvHeal >= 5);
         blackholeMax.SetActive(lvBlackhole >= 5);
-        fireUpgradeBtn.interactable = lvFire < 5;
-        blizzardUpgradeBtn.interactable = lvBlizzard < 5;
-        thunderUpgradeBtn.interactable = lvThunder < 5;
-        vineUpgradeBtn.interactable = lvVine < 5;
-        healUpgradeBtn.interactable = lvHeal < 5;
-        blackholeUpgradeBtn.interactable = lvBlackhole < 5;
 
         fireLevelText.text = "Meteor Level " + lvFire;
         blizzardLevelText.text = "Blizzard Level " + lvBlizzard;

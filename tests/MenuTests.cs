@@ -225,7 +225,7 @@ public class MenuTests
 		PlayerData.stat_lv_blizzard = 5;
 		Find<RewardPopup>().confirmButtonListener();
 		Run(0.5f);
-		Assert.False(spells.blizzardUpgradeBtn.interactable);
+		Assert.True(spells.blizzardMax.activeSelf);
 		spells.upgradeButtonListener(Utils.UPGRADE_BLIZZARD);
 		Find<ConfirmPayPopup>().confirmButtonListener();
 		Assert.Equal(5, PlayerData.stat_lv_blizzard);

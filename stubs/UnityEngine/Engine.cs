@@ -227,10 +227,12 @@ namespace UnityEngine
 				asset.name = name;
 				return asset;
 			}
-			GameObject go = new GameObject(name, !owner.go.prefab);
-			go.prefab = owner.go.prefab;
+			bool fromAsset = owner.go.asset;
+			GameObject go = new GameObject(name, !owner.go.prefab && !fromAsset);
+			go.prefab = owner.go.prefab || fromAsset;
 			go.placeholder = true;
-			go.transform.SetParent(owner.transform, false);
+			go.asset = fromAsset;
+			if (!fromAsset) go.transform.SetParent(owner.transform, false);
 			Type carry;
 			if (!fieldCarries.TryGetValue(key, out carry)) carry = type == typeof(GameObject) ? null : type;
 			Component c = null;
@@ -316,6 +318,7 @@ namespace UnityEngine
 			go.layer = src.layer;
 			go.self = src.self;
 			go.placeholder = src.placeholder;
+			go.asset = src.asset;
 			go.components.Clear();
 			foreach (Component c in src.components)
 			{

@@ -49,6 +49,7 @@ namespace UnityEngine
 	{
 		internal List<Component> components = new List<Component>();
 		internal bool self = true, keep, prefab, placeholder;
+		internal bool asset;	// a Resources prefab or a copy of one: its fields' placeholders are prefabs, not children, as assets are in Unity
 		public string tag = "Untagged";
 		public int layer;
 

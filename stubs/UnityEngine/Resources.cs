@@ -26,7 +26,7 @@ namespace UnityEngine
 			GameObject go;
 			if (cache.TryGetValue(path, out go)) return go;
 			go = new GameObject(Path.GetFileName(path), false);
-			go.prefab = go.placeholder = true;
+			go.prefab = go.placeholder = go.asset = true;
 			cache[path] = go;
 			int slash = path.LastIndexOf('/');
 			if (slash < 0) return go;
