@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -13,6 +14,8 @@ public class ButtonTreasureBox : MonoBehaviour
 	public Sprite pumpkinSprite;
 	public AudioClip openSFX;
 
+	protected static List<int> gotThisTime = new List<int>(); // what the boxes of this result screen gave
+
 	public void ChangeToPumpkin()
 	{
 		face.sprite = pumpkinSprite;
@@ -27,7 +30,10 @@ public class ButtonTreasureBox : MonoBehaviour
 		nameText.text = name;
 		SFXObject.Instance.PlaySoundFX(openSFX);
 
-		bool isNew = !PlayerData.has_monster_already[momonType];
+		if (TreasureNumber <= 0)
+			gotThisTime.Clear();
+		bool isNew = !PlayerData.has_monster_already[momonType] && !gotThisTime.Contains(momonType);
+		gotThisTime.Add(momonType);
 		ResultScreen.Instance.addTreasureOpened(momonType);
 		if (isNew) {
 			BattleScreen.Instance.ShowNewMonsterDisplay(momonType);

@@ -223,7 +223,7 @@ public class MainBoard : MonoBehaviour
 
 	protected int RandomBlock()
 	{
-		if (!StageData.isPvP && StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE && Random.Range(0, 20) == 0)
+		if (!StageData.isPvP && StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE && Random.Range(0, 10) == 0)
 			return PUMPKIN;
 		if (!StageData.isPvP && Random.Range(0, 150) == 0)
 			return GEM;
@@ -557,8 +557,10 @@ public class MainBoard : MonoBehaviour
 
 	protected void UpdateHazard()
 	{
+		if (StageData.isPvP)
+			return;
 		int t = Utils.GetStageEntry().typeStage;
-		if (StageData.isPvP || !(t == 10 || t == 11 || (t >= 17 && t <= 22)))
+		if (!(t == 10 || t == 11 || (t >= 17 && t <= 22)))
 			return;
 		hazardTimer -= Time.deltaTime;
 		if (!isHazard) {

@@ -90,7 +90,7 @@ public class BattleTests : IDisposable
 						Run(1.5f);
 						return true;
 					}
-		Run(1.5f); // none: the hint reshuffles the board
+		Run(1.5f); // none yet
 		return false;
 	}
 
@@ -453,40 +453,5 @@ public class BattleTests : IDisposable
 		Assert.NotEqual(before, Board.arrayGame);
 		Assert.Equal(PlayerData.stat_hp / 2, BattlePlay.Instance.GetShamanPlayerLifes());
 		Assert.False(BattleScreen.Instance.ButtonRefresh.interactable);
-	}
-
-	[Fact]
-	public void ZZExplore()
-	{
-		if (System.Environment.GetEnvironmentVariable("BATTLE_EXPLORE") == null) return;
-		Prepare(1);
-		MainBoardData.autoSummon = true;
-		SceneManager.LoadScene("GameArea");
-		Run(1f);
-		Object.FindObjectOfType<StorylineController>().SkipEventButtonListener();
-		Object.FindObjectOfType<MessageHintPopup>().CloseHintButtonListener();
-		Run(3.5f);
-		var log = new System.Text.StringBuilder();
-		int summons = 0;
-		Engine.textChanged = t => { if (t.text.Contains("SUMMONED")) { summons++; t.text = ""; } };
-		for (int sweep = 0; sweep < 40 && MainBoardData.stateMacine == "playing"; sweep++) {
-			for (int r = 0; r < 6; r++) for (int c = 0; c < 6; c++) { Tap(c, r); Tap(c + 1, r); Run(0.4f); }
-			for (int c = 0; c < 7; c++) for (int r = 0; r < 5; r++) { Tap(c, r); Tap(c, r + 1); Run(0.4f); }
-			int moving = 0;
-			foreach (PuzzleBtn b in Object.FindObjectsOfType<PuzzleBtn>()) if (b.isMoving) moving++;
-			int valid = 0;
-			for (int c = 0; c < 7; c++) for (int r = 0; r < 6; r++) { if (Board.SwapMakesLine(c, r, c + 1, r)) valid++; if (Board.SwapMakesLine(c, r, c, r + 1)) valid++; }
-			log.Append("valid " + valid + " ");
-			log.Append("anim " + Board.triggerAnim + " lock " + MainBoardData.lockPuzzle + " moving " + moving + " blocks " + Object.FindObjectsOfType<PuzzleBtn>().Length + " ");
-			log.Append("sweep " + sweep + " t" + Time.time.ToString("0") + " souls " + TotalSouls() + " summons " + summons + " gold " + StageData.goldCollect);
-			foreach (string tag in new[] { "Player", "Enemy" })
-				foreach (GameObject go in GameObject.FindGameObjectsWithTag(tag)) {
-					Monsters m = go.GetComponent<Monsters>();
-					log.Append(" | " + go.name + " " + tag[0] + " x" + go.transform.position.x.ToString("0.0") + " hp" + m.HP + (m.isDead ? " dead" : ""));
-				}
-			log.AppendLine();
-		}
-		log.AppendLine("state " + MainBoardData.stateMacine + " errors " + errors.Count + " " + (errors.Count > 0 ? errors[0] : ""));
-		System.IO.File.WriteAllText("/tmp/battle/explore.txt", log.ToString());
 	}
 }
