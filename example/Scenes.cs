@@ -94,6 +94,7 @@ public static class Scenes
 			{ "BattlePlay.gameEffect", 9 },
 			{ "BattlePlay.sounds", 10 },
 			{ "StorylineController.faces", 18 },
+			{ "MainScreenForTutorial.valaSprites", 7 },
 			{ "CoinButton.cStars", 3 },
 			{ "MainScreen.fires", 67 },
 			{ "Monsters.rewardGame", 3 },

@@ -310,6 +310,19 @@ namespace UnityEngine
 			return original is GameObject ? (Object)copy : (Object)map[original];
 		}
 
+		// as Unity's serialization copies them: the public fields of the game's own components; their other fields start as a new one's do
+		static Component CloneFields(Component c)
+		{
+			Component n = (Component)c.Clone();
+			Type type = c.GetType();
+			if (type.Assembly == typeof(Component).Assembly) return n;
+			object fresh = Activator.CreateInstance(type, true);
+			for (Type t = type; t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+					if (!f.IsPublic || f.IsNotSerialized) f.SetValue(n, f.GetValue(fresh));
+			return n;
+		}
+
 		static GameObject CopyTree(GameObject src, Dictionary<object, object> map)
 		{
 			GameObject go = new GameObject(src.name, true);
@@ -322,7 +335,7 @@ namespace UnityEngine
 			go.components.Clear();
 			foreach (Component c in src.components)
 			{
-				Component n = (Component)c.Clone();
+				Component n = CloneFields(c);
 				n.go = go;
 				n.awoken = n.live = false;
 				if (n is Transform) { ((Transform)n).parentT = null; ((Transform)n).children = new List<Transform>(); }
