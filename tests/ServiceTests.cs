@@ -11,17 +11,24 @@ using Xunit;
 // Online play: the game's ShamanServiceConnector against the service stand-in, started here on a free port.
 public class ServiceTests : IDisposable
 {
-	ShamanService service = new ShamanService();
+	ShamanService service = StartService();
 	ShamanServiceConnector connector;
 
-	public ServiceTests()
+	// the service stand-in on a free port of 127.0.0.1, the connector pointed at it
+	internal static ShamanService StartService()
 	{
 		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 		free.Start();
 		int port = ((IPEndPoint)free.LocalEndpoint).Port;
 		free.Stop();
+		ShamanService service = new ShamanService();
 		service.Start(port);
 		Environment.SetEnvironmentVariable("SHAMAN_SERVICE_URL", "http://127.0.0.1:" + port);
+		return service;
+	}
+
+	public ServiceTests()
+	{
 		Engine.Reset();
 		PlayerData.Reset();
 		connector = new GameObject("ShamanServiceConnector").AddComponent<ShamanServiceConnector>();

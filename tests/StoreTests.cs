@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Common;
 using Newtonsoft.Json.Linq;
@@ -13,16 +11,10 @@ using Xunit;
 // Gem purchases through RealPurchaseManager and the billing stand-in; the video reward through AdsHelper.
 public class StoreTests : IDisposable
 {
-	ShamanService service = new ShamanService();
+	ShamanService service = ServiceTests.StartService();
 
 	public StoreTests()
 	{
-		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-		service.Start(port);
-		Environment.SetEnvironmentVariable("SHAMAN_SERVICE_URL", "http://127.0.0.1:" + port);
 		Engine.Reset();
 		Scenes.Register();
 		PlayerData.Reset();
