@@ -375,12 +375,14 @@ public class BattleTests : IDisposable
 	public void SwappingIntoALineGivesItsSoulsAndAFailedSwapGoesBack()
 	{
 		StartBattle("GameArea", 8);
+		int c = 0;
+		while (Board.SwapMakesLine(c, 0, c, 1))
+			c++;
 		int[,] before = (int[,])Board.arrayGame.Clone();
-		Tap(0, 0);
-		Tap(0, 1);
+		Tap(c, 0);
+		Tap(c, 1);
 		Run(1f);
-		if (!Board.SwapMakesLine(0, 0, 0, 1))
-			Assert.Equal(before, Board.arrayGame);
+		Assert.Equal(before, Board.arrayGame);
 
 		Assert.Equal(0, TotalSouls());
 		Assert.True(MakeMatch());
