@@ -26,24 +26,11 @@ public class ButtonPickupMonster : MonoBehaviour {
 		int monsterType = PlayerData.inventory[numberIndexMonster];
 		bool hasMonster = monsterType > 0;
 
-		faceImage.gameObject.SetActive(hasMonster);
-		nameText.text = hasMonster ? Dictionary.MonsterDict.MonsterName[monsterType] : string.Empty;
+		DisplayPickupMonster.ShowMonster(monsterType, faceImage, nameText, stars);
 		levelText.text = hasMonster ? "Lv." + PlayerData.lv_inventory[numberIndexMonster] : string.Empty;
 		newMark.SetActive(hasMonster && PlayerData.isnew_inventory[numberIndexMonster]);
 		teamMark.SetActive(hasMonster && PlayerData.CheckPlayerHasMonsterInTeam(numberIndexMonster));
 		checkMark.SetActive(hasMonster && functionNumber == 1 && PlayerData.isInFusion(numberIndexMonster) > 0);
-
-		int star = 0;
-		if (hasMonster)
-		{
-			string name = Dictionary.MonsterDict.MonsterName[monsterType];
-			faceImage.sprite = CacheObject.Instance.GetResourcesLoad("Faces/Face-" + name).GetComponent<SpriteRenderer>().sprite;
-			star = Common.Utils.GetStarNumberOfMonster(monsterType);
-		}
-		for (int i = 0; i < stars.Length; i++)
-		{
-			stars[i].SetActive(i < star);
-		}
 		faceImage.color = isEnabled ? Color.white : Color.gray;
 	}
 

@@ -11,9 +11,15 @@ public class DisplayPickupMonster : MonoBehaviour {
 
 	public void RefreshAll()
 	{
+		faceImage.color = Color.white;
+		ShowMonster(monsterType, faceImage, nameText, stars);
+	}
+
+	// a monster type's face, name and stars (none for 0), as the pickup panels show them
+	public static void ShowMonster(int monsterType, Image faceImage, Text nameText, GameObject[] stars)
+	{
 		bool hasMonster = monsterType > 0;
 		faceImage.gameObject.SetActive(hasMonster);
-		faceImage.color = Color.white;
 		nameText.text = hasMonster ? Dictionary.MonsterDict.MonsterName[monsterType] : string.Empty;
 
 		int star = 0;
