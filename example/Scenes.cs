@@ -106,7 +106,7 @@ public static class Scenes
 }
 
 // What the battle scenes' objects hold in Unity's scene file: the briefing window (PvP's is PvPMissionPopup), the battle camera's
-// name (Monsters finds it) and the two totems, which strike what comes near.
+// name (Monsters finds it) and the two totems, named as the game's code reads them, which strike what comes near.
 public class BattleSceneData : MonoBehaviour
 {
 	void Awake()
@@ -115,6 +115,8 @@ public class BattleSceneData : MonoBehaviour
 			BattleScreen.Instance.missionScreen.AddComponent<ScreenMission>();
 		BattlePlay battle = FindObjectOfType<BattlePlay>();
 		battle.cameraBattle.name = "BattleCamera";
+		battle.shamanPlayer.name = "PlayerT";
+		battle.shamanEnemy.name = "EnemyT";
 		foreach (GameObject shaman in new GameObject[] { battle.shamanPlayer, battle.shamanEnemy }) {
 			Monster.Monsters totem = shaman.GetComponent<Monster.Monsters>();
 			totem.thisIsTotem = true;

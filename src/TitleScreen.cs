@@ -639,7 +639,7 @@ public class TitleScreen : MonoBehaviour {
 
 		if(ShamanServiceConnector.Instance == null || App.GetInstance().isOffline)
 		{
-			MainScreen.Instance.ShowMessage(22);
+			messagePopup.GetComponent<MessagePopup>().SetComment(22);
 		}else
 		{
 			ShowLoading();

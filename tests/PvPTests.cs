@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -27,6 +28,7 @@ public class PvPTests : IDisposable
 
 	public void Dispose()
 	{
+		Engine.activated = null;
 		Network.Disconnect();
 		Network.isMessageQueueRunning = true;
 		if (host != null && !host.HasExited) host.Kill();
@@ -156,18 +158,24 @@ public class PvPTests : IDisposable
 		battle.createPlayer(0);
 		RunUntil(() => UnityEngine.Object.FindObjectsOfType<Monsters>().Any(m => m.name.StartsWith("Monster_") && !m.enemyMonster));
 
-		// this side's spell hits the host's totem there and its life comes back; more spells until the host's totem falls
+		// this side's spell hits the host's totem there and its life comes back
 		Monsters enemyTotem = battle.shamanEnemy.GetComponent<Monsters>();
 		int life = enemyTotem.HP;
 		battle.spellMagic(14);
 		RunUntil(() => enemyTotem.HP < life);
+
+		// the host's spells hit this side's totem until it falls: the host wins, and this side is shown only the defeat
+		List<string> opened = new List<string>();
+		Engine.activated = go => opened.Add(go.name);
 		for (int i = 0; i < 40 && MainBoardData.stateMacine == "playing"; i++) {
-			battle.spellMagic(14);
+			Host("click BattlePlayPvP.spellMagic 14");
 			Run(1);
 		}
-		Expect("[open] popupDefeatFanfare");
+		Expect("[open] popupVictoryFanfare");
 		Assert.Equal("ending", MainBoardData.stateMacine);
-		RunUntil(() => ResultScreen.Instance != null && ResultScreen.Instance.gameObject.activeSelf && ResultScreen.Instance.clear.activeSelf, 10);
+		RunUntil(() => ResultScreen.Instance != null && ResultScreen.Instance.gameObject.activeSelf && ResultScreen.Instance.fail.activeSelf, 10);
+		Assert.Contains("popupDefeatFanfare", opened);
+		Assert.DoesNotContain("popupVictoryFanfare", opened);
 	}
 
 	[Fact]

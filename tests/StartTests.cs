@@ -140,4 +140,16 @@ public class StartTests
 		Assert.False(Shown<LoginPopup>());
 		Assert.Equal("Alice", PlayerData.username);
 	}
+
+	[Fact]
+	public void ATransferCodeInOfflineModeIsAnsweredWithTheGamesMessage()
+	{
+		Title().ButtonImportListener();
+		ImportTransferCodePopup import = Object.FindObjectOfType<ImportTransferCodePopup>();
+		import.codeText.text = "ABC123";
+		import.OkButtonListener();
+		Run(0.1f);
+		Assert.True(Shown<MessagePopup>());
+		Assert.Equal("You must be in online mode to check the special offer.", Text("commentText"));
+	}
 }
