@@ -102,6 +102,17 @@ public static class Scenes
 			// online
 			{ "PanelMail.bonusSprites", 4 },
 		};
+
+		// "OwnerType.name" -> the path under its owner where the scene places that field's object (or, where the owner has no such field, a blank one)
+		Engine.places = new Dictionary<string, string> {
+			// the shop window's second child holds its back button (ShopMonsterScreen.setBackBtnoff)
+			{ "ShopMonsterScreen.background", "" },
+			{ "ShopMonsterScreen.backButton", "header" },
+			// Vala's panel, which the main-screen tutorial hides and shows as vala's parent
+			{ "MainScreenForTutorial.vala", "valaPanel" },
+			{ "MainScreenForTutorial.valaBuble", "valaPanel" },
+			{ "MainScreenForTutorial.valaText", "valaPanel/valaBuble" },
+		};
 	}
 }
 

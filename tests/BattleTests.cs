@@ -338,6 +338,71 @@ public class BattleTests : IDisposable
 		ResultScreen.Instance.nextButtonListener();
 		Run(0.2f);
 		Assert.Equal("MainScreenTutorial", SceneManager.GetActiveScene().name);
+
+		// the main screen's tutorial, each step as Vala's buttons lead: the store and the Tutorial Pack, the team, the fusion
+		MainScreenForTutorial main = (MainScreenForTutorial)MainScreen.Instance;
+		main.stepPlus();
+		main.stepPlus();
+		main.TutorialStep1();
+		Run(0.5f);
+		Assert.Equal("Ok, this is the store menu. You can summon monsters here using gold or gem.", main.valaText.text);
+		main.stepPlus();
+		Object.FindObjectOfType<ShopMonsterScreen>().buttonShopListener(6);
+		Object.FindObjectOfType<ConfirmPayPopup>().confirmButtonListener();
+		Run(3f);
+		for (int i = 0; i < 8 && SceneManager.GetActiveScene().name == "SummonMonsterScreen"; i++) {
+			Object.FindObjectOfType<NewSummonPopup>().OkButtonListener();
+			Run(1f);
+		}
+		Assert.Equal(6, PlayerData.TotalMonsterInInventory());
+		main = (MainScreenForTutorial)MainScreen.Instance;
+		main.stepPlus();
+		main.TutorialStep5();
+		main.TutorialStep2();
+		Run(0.5f);
+		main.stepPlus();
+		Object.FindObjectOfType<EditTeamScreen>().MonsterButtonListener(1);
+		main.TutorialStep6();
+		Object.FindObjectOfType<MonsterStatusPopup>().selectButtonListener();
+		main.TutorialStep7();
+		Assert.True(PlayerData.CheckPlayerHasMonsterInTeam(1));
+		main.stepPlus();
+		main.stepPlus();
+		Object.FindObjectOfType<EditTeamScreen>().MonsterButtonListener(1);
+		main.TutorialStep10();
+		Object.FindObjectOfType<MonsterStatusPopup>().fuseButtonListener();
+		main.TutorialStep11();
+		Run(0.5f);
+		Assert.Equal("This is the fusion menu. Now choose three monsters to be used as fusion materials", main.valaText.text);
+		main.stepPlus();
+		Assert.False(main.vala.activeInHierarchy);
+		MonsterUpgradeScreen upgrade = Object.FindObjectOfType<MonsterUpgradeScreen>();
+		upgrade.ClickMaterial(2);
+		main.TutorialStep12();
+		upgrade.ClickMaterial(3);
+		main.TutorialStep13();
+		upgrade.ClickMaterial(4);
+		main.TutorialStep14();
+		upgrade.NotifFuse();
+		main.TutorialStep15();
+		Object.FindObjectOfType<ConfirmFusePopup>().confirmButtonListener();
+		main.TutorialStep16();
+		Run(7f);
+		Object.FindObjectOfType<MonsterUpdatePopup>().OkButtonListener();
+		main.TutorialStep17();
+		Run(1f);
+		Assert.Equal(3, PlayerData.TotalMonsterInInventory());
+
+		// its end: Vala's last words, the 20 gems, then the opening movie and the main screen
+		Assert.Equal("Great, with this you have finished all the tutorial.\nGood luck for you.", main.valaText.text);
+		int gems = PlayerData.stat_gem;
+		main.stepPlus();
+		Assert.True(App.GetInstance().tutorialUpgradeEnd);
+		Object.FindObjectOfType<RewardPopup>().confirmButtonListener();
+		Run(0.5f);
+		Assert.Equal(gems + 20, PlayerData.stat_gem);
+		Assert.Equal("MainScreen", SceneManager.GetActiveScene().name);
+		Assert.Empty(errors);
 	}
 
 	[Fact]

@@ -17,6 +17,7 @@ namespace UnityEngine
 		public static Dictionary<string, SceneSpec> scenes = new Dictionary<string, SceneSpec>();
 		public static Dictionary<string, Type> fieldCarries = new Dictionary<string, Type>();
 		public static Dictionary<string, int> arrayLengths = new Dictionary<string, int>();
+		public static Dictionary<string, string> places = new Dictionary<string, string>();
 		public static bool quitRequested;
 		public static Action<string> log;
 		public static Action<string> sceneLoaded;
@@ -43,7 +44,7 @@ namespace UnityEngine
 			List<MonoBehaviour> all = new List<MonoBehaviour>();
 			foreach (GameObject go in objects.ToArray())
 				foreach (Component c in go.components) if (c is MonoBehaviour) all.Add((MonoBehaviour)c);
-			foreach (MonoBehaviour b in all) if (b.live && !b.destroyed && !b.started) { b.started = true; Call(b, "Start"); }
+			foreach (MonoBehaviour b in all) if (b.live && !b.destroyed && !b.started && !Ending(b)) { b.started = true; Call(b, "Start"); }
 			foreach (MonoBehaviour b in all) if (b.live && !b.destroyed && b.started) Call(b, "Update");
 			foreach (MonoBehaviour b in all) if (!b.destroyed && b.go.activeInHierarchy) RunTimers(b);
 			foreach (MonoBehaviour b in all) if (b.live && !b.destroyed && b.started) Call(b, "LateUpdate");
@@ -67,6 +68,15 @@ namespace UnityEngine
 			quitRequested = false;
 			Input.Clear();
 			Resources.cache.Clear();
+		}
+
+		// Unity never starts what Destroy has ended: a pending Destroy of the component or of its object or a parent
+		static bool Ending(Component c)
+		{
+			foreach (KeyValuePair<Object, float> d in destroyQueue)
+				for (Transform t = c.transform; d.Value <= Time.time && t != null; t = t.parent)
+					if (ReferenceEquals(d.Key, c) || ReferenceEquals(d.Key, t.gameObject)) return true;
+			return false;
 		}
 
 		internal static void Log(string s)
@@ -181,6 +191,11 @@ namespace UnityEngine
 
 		static void Fill(Component c, List<Type> chain, int depth)
 		{
+			// the objects the scene places under this one beside its fields' (a window's back button), made first
+			string type = c.GetType().Name + ".";
+			foreach (string key in places.Keys)
+				if (key.StartsWith(type) && c.GetType().GetField(key.Substring(type.Length)) == null)
+					Placeholder(c, key.Substring(type.Length), typeof(GameObject), key, chain, depth);
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
 				Type ft = f.FieldType;
@@ -232,7 +247,7 @@ namespace UnityEngine
 			go.prefab = owner.go.prefab || fromAsset;
 			go.placeholder = true;
 			go.asset = fromAsset;
-			if (!fromAsset) go.transform.SetParent(owner.transform, false);
+			if (!fromAsset) go.transform.SetParent(Parent(owner.transform, key), false);
 			Type carry;
 			if (!fieldCarries.TryGetValue(key, out carry)) carry = type == typeof(GameObject) ? null : type;
 			Component c = null;
@@ -243,6 +258,20 @@ namespace UnityEngine
 			}
 			if (type == typeof(GameObject)) return go;
 			return c != null && type.IsInstanceOfType(c) ? c : go.GetComponent(type);
+		}
+
+		// where the scene table places the object of that field (its parents made as blank placeholders where missing), else straight under its owner
+		static Transform Parent(Transform t, string key)
+		{
+			string path;
+			if (places.TryGetValue(key, out path))
+				foreach (string n in path.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					Transform found = t.Find(n);
+					if (found == null) { GameObject go = new GameObject(n); go.placeholder = true; go.transform.SetParent(t, false); found = go.transform; }
+					t = found;
+				}
+			return t;
 		}
 
 		// --- scenes ---
