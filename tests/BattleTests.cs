@@ -369,6 +369,36 @@ public class BattleTests : IDisposable
 		Assert.Contains("nameText: x1", texts);
 	}
 
+	[Fact]
+	public void TheFairyStageIsLostWhenTheFairyDiesAndWonWhenSheIsSavedAndTheBossBeaten()
+	{
+		for (int play = 0; play < 2; play++) {
+			texts.Clear();
+			Prepare(5); // "Protect The Fairy. Defeat The Boss."
+			SceneManager.LoadScene("GameArea");
+			Run(1f);
+			Object.FindObjectOfType<StorylineController>().SkipEventButtonListener();
+			Object.FindObjectOfType<MessageHintPopup>().CloseHintButtonListener();
+			Run(3.5f);
+			NPCFairy fairy = Object.FindObjectOfType<NPCFairy>();
+			Assert.NotNull(fairy);
+			Assert.Contains("messageText: Boss incoming!", texts);
+			// left alone, the boss catches the fairy on her way to the shaman; played, fire hits every enemy (the boss
+			// again each time it comes back) till the summons end, the fairy reaches the shaman and no enemy is left
+			for (int i = 0; i < 90 && MainBoardData.stateMacine == "playing"; i++) {
+				if (play == 1 && GameObject.FindGameObjectsWithTag("Enemy").Length > 0)
+					CastFire();
+				Run(1f);
+			}
+			Run(1f);
+			bool won = play == 1;
+			Assert.Equal(!won, fairy.isDead);
+			Assert.Equal(won, fairy.transform.position.x <= BattlePlay.Instance.shamanPlayer.transform.position.x); // saved
+			Assert.True((won ? BattleScreen.Instance.popupVictoryFanfare : BattleScreen.Instance.popupDefeatFanfare).gameObject.activeSelf);
+			Assert.Empty(errors);
+		}
+	}
+
 	// --- the board's rules ---
 
 	[Fact]
