@@ -74,8 +74,12 @@ namespace UnityEngine
 		static bool Ending(Component c)
 		{
 			foreach (KeyValuePair<Object, float> d in destroyQueue)
-				for (Transform t = c.transform; d.Value <= Time.time && t != null; t = t.parent)
-					if (ReferenceEquals(d.Key, c) || ReferenceEquals(d.Key, t.gameObject)) return true;
+			{
+				if (d.Value > Time.time) continue;
+				if (ReferenceEquals(d.Key, c)) return true;
+				for (Transform t = c.transform; t != null; t = t.parent)
+					if (ReferenceEquals(d.Key, t.gameObject)) return true;
+			}
 			return false;
 		}
 
@@ -268,7 +272,15 @@ namespace UnityEngine
 				foreach (string n in path.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
 				{
 					Transform found = t.Find(n);
-					if (found == null) { GameObject go = new GameObject(n); go.placeholder = true; go.transform.SetParent(t, false); found = go.transform; }
+					if (found == null)
+					{
+						// made as Placeholder makes a field's object: a prefab's child is a prefab too, not a scene object
+						GameObject go = new GameObject(n, !t.gameObject.prefab);
+						go.prefab = t.gameObject.prefab;
+						go.placeholder = true;
+						go.transform.SetParent(t, false);
+						found = go.transform;
+					}
 					t = found;
 				}
 			return t;
