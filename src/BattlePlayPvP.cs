@@ -143,7 +143,7 @@ public class BattlePlayPvP : BattlePlay {
 				PositionBlizzard = PositionBlizzard + 7.68f;
 			}
 			if (tag == "Player") {
-				DamageWithSpell (PlayerData.stat_damage_blizzard, "TAG");
+				DamageWithSpell (PlayerData.stat_damage_blizzard, "Enemy");
 			} else {
 				DamageWithSpell (PvPStageData.pStatSpellBlizzard, "Player");
 			}
@@ -288,10 +288,8 @@ public class BattlePlayPvP : BattlePlay {
 
 			monsterWithTag [a].GetComponent<Monsters> ().GetHealBySpell (random, tag);
 
-			if (monsterWithTag [a].GetComponent<Monsters> ().thisIsTotem) {
-				SendTotemSpellDamage (monsterWithTag [a].name, random);
-			} else {
-				SendSpellDamageCall (monsterWithTag [a].name, random);
+			if (!monsterWithTag [a].GetComponent<Monsters> ().thisIsTotem) {
+				SendSpellHealCall (monsterWithTag [a].name, random);
 			}
 		}
 	}
@@ -397,6 +395,15 @@ public class BattlePlayPvP : BattlePlay {
 		mon.GetComponent<Monsters> ().GetHitBySpell (dmg, "TAG");
 	}
 
+	public void GetHealSpellNumber (int who, int momonID, int heal)
+	{
+		GameObject mon = GameObject.Find ("Monster_" + momonID);
+		if (mon == null) {
+			return;
+		}
+		mon.GetComponent<Monsters> ().GetHealBySpell (heal, "TAG");
+	}
+
 	public void GetKillMonster (int who, int momonID)
 	{
 		GameObject mon = GameObject.Find ("Monster_" + momonID);
@@ -448,7 +455,7 @@ public class BattlePlayPvP : BattlePlay {
 			EndGame (true);
 		} else {
 			Utils.Log ("Player's dead is " + who + " " + result);
-			shamanPlayer.GetComponentInChildren<Animator> ().SetTrigger ("victory");
+			shamanPlayer.GetComponentInChildren<Animator> ().SetTrigger ("defeat");
 			shamanPlayer.GetComponent<Monsters> ().UpdateHPDirectly (0);
 			EndGame (false);
 		}
@@ -488,6 +495,13 @@ public class BattlePlayPvP : BattlePlay {
 		if (!float.IsNaN (spellID)) {
 			GameNetwork.Instance.SendDamageSpellNumber (StageData.pvpID, spellID, dmg);
 		}
+	}
+
+	public void SendSpellHealCall (string momon, int heal)
+	{
+		int spellID = 0;
+		int.TryParse (momon.Split ('_') [1], out spellID);
+		GameNetwork.Instance.SendHealSpellNumber (StageData.pvpID, spellID, heal);
 	}
 
 	public void SendKillMonster (string momon)

@@ -647,16 +647,16 @@ public class BattleScreen : MonoBehaviour
 	public void GemBoughtThenShowInventory ()
 	{
 		SFXObject.Instance.PlaySoundFX (rewardSFX);
-		InventorySpaceBought ();
-		ShowMessageReward ();
-		this.gameObject.SetActive (false);
+		if (InventorySpaceBought ())
+			ShowMessageReward ();
+		HideShopGem ();
 	}
 
-	public void InventorySpaceBought ()
+	public bool InventorySpaceBought ()
 	{
 		PlayerData.ReduceGem (totalNeededGem);
 		PlayerData.AddInventorySpace (totalNeededSpace);
-		AddMonstersToInven ();
+		return AddMonstersToInven ();
 	}
 
 	public void SetMonsterAddition (int[] monsters)
@@ -998,6 +998,7 @@ public class BattleScreen : MonoBehaviour
 	public void UpdateSaveDataInCloud ()
 	{
 		if (!App.GetInstance ().tutorialEnd || !App.GetInstance ().tutorialUpgradeEnd) {
+			GAMESTATE = STATE_SUCCESS_SERVICE;
 			return;
 		}
 		ShowLoading ();

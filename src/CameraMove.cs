@@ -59,7 +59,7 @@ public class CameraMove : MonoBehaviour
 	void ReadDrag ()
 	{
 		if (touchNumber != -1) {
-			Touch touch = Input.touches [touchNumber];
+			Touch touch = System.Array.Find (Input.touches, t => t.fingerId == touchNumber);
 			Vector2 touchPos = touch.position;
 			Vector3 ps = new Vector3 (touchPos.x, touchPos.y);
 			if (touch.phase == TouchPhase.Began) {

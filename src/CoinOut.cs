@@ -13,7 +13,7 @@ public class CoinOut : MonoBehaviour {
 	
 	void Update () {
         Vector3 temp = transform.position;
-        float tempVelY = veloY - 0.1f;
+        float tempVelY = veloY - 6f * Time.deltaTime;
         temp.y = temp.y + (veloY * Time.deltaTime);
         if (temp.y < endingY)
         {

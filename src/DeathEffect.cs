@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class DeathEffect : MonoBehaviour {
 
-    void onEnable()
+    void OnEnable()
     {
         Utils.Log("thisIsOn()");
     }

@@ -96,12 +96,15 @@ public class GameNetwork : MonoBehaviour {
 	public void SendSummonSpellServer(int who, int which){ Send("ReceiveSummonSpellServer", who, which); }
 	[RPC] void ReceiveSummonSpellServer(int who, int which){ if (InBattle()) BattlePlayPvP.mPvPInstance.GetSummonSpellServer(who, which); }
 
-	// the host's damage, kills, totems' lives and result
+	// the host's damage, heals, kills, totems' lives and result
 	public void SendDamageNumber(int who, int momonID, int dmg){ Send("ReceiveDamageNumber", who, momonID, dmg); }
 	[RPC] void ReceiveDamageNumber(int who, int momonID, int dmg){ if (InBattle()) BattlePlayPvP.mPvPInstance.GetDamageNumber(who, momonID, dmg); }
 
 	public void SendDamageSpellNumber(int who, int momonID, int dmg){ Send("ReceiveDamageSpellNumber", who, momonID, dmg); }
 	[RPC] void ReceiveDamageSpellNumber(int who, int momonID, int dmg){ if (InBattle()) BattlePlayPvP.mPvPInstance.GetDamageSpellNumber(who, momonID, dmg); }
+
+	public void SendHealSpellNumber(int who, int momonID, int heal){ Send("ReceiveHealSpellNumber", who, momonID, heal); }
+	[RPC] void ReceiveHealSpellNumber(int who, int momonID, int heal){ if (InBattle()) BattlePlayPvP.mPvPInstance.GetHealSpellNumber(who, momonID, heal); }
 
 	public void SendKillMomon(int who, int momonID){ Send("ReceiveKillMomon", who, momonID); }
 	[RPC] void ReceiveKillMomon(int who, int momonID){ if (InBattle()) BattlePlayPvP.mPvPInstance.GetKillMonster(who, momonID); }

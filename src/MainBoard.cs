@@ -546,10 +546,10 @@ public class MainBoard : MonoBehaviour
 		if (!IsColour(type))
 			return false;
 		int h = 1, v = 1;
-		for (int i = c - 1; i >= 0 && arrayGame[i, r] == type; i--) h++;
-		for (int i = c + 1; i < COLS && arrayGame[i, r] == type; i++) h++;
-		for (int i = r - 1; i >= 0 && arrayGame[c, i] == type; i--) v++;
-		for (int i = r + 1; i < ROWS && arrayGame[c, i] == type; i++) v++;
+		for (int i = c - 1; i >= 0 && arrayGame[i, r] == type && blocks[i, r].statusBlock != STONE; i--) h++;
+		for (int i = c + 1; i < COLS && arrayGame[i, r] == type && blocks[i, r].statusBlock != STONE; i++) h++;
+		for (int i = r - 1; i >= 0 && arrayGame[c, i] == type && blocks[c, i].statusBlock != STONE; i--) v++;
+		for (int i = r + 1; i < ROWS && arrayGame[c, i] == type && blocks[c, i].statusBlock != STONE; i++) v++;
 		return h >= 3 || v >= 3;
 	}
 

@@ -2134,7 +2134,11 @@ public class MainScreen : MonoBehaviour
     //normal save data
     public void UpdateSaveDataInCloud()
     {
-        if (!Common.App.GetInstance().tutorialEnd || !Common.App.GetInstance().tutorialUpgradeEnd) return;
+        if (!Common.App.GetInstance().tutorialEnd || !Common.App.GetInstance().tutorialUpgradeEnd)
+        {
+            GAMESTATE = STATE_SUCCESS_SERVICE;
+            return;
+        }
         ShowLoading();
         timerLoading = 0.0f;
         RenleLia.SaveDataInput input = Common.Utils.UpdateSaveDataInput(Common.App.GetInstance().curUser);

@@ -24,8 +24,8 @@ public class MonsterToPuzzle : MonoBehaviour
         if (move)
         {
             Vector3 scale = this.transform.localScale;
-            scale.x = scale.x + 1f;
-            scale.y = scale.y + 1f;
+            scale.x = Mathf.Min(scale.x + 1f, 1.5f);
+            scale.y = Mathf.Min(scale.y + 1f, 1.5f);
             transform.localScale = scale;
             String trigger = App.GetInstance().puzzle.triggerAnim;
 

@@ -19,8 +19,8 @@ public class MoreInventoryPopupInResult : ConfirmPayPopup {
 				BattleScreen.Instance.ShowMessageMoreGem();
 			} else {
 				SFXObject.Instance.PlaySoundFX (rewardSFX);
-				BattleScreen.Instance.InventorySpaceBought ();
-				BattleScreen.Instance.ShowMessageReward ();
+				if (BattleScreen.Instance.InventorySpaceBought ())
+					BattleScreen.Instance.ShowMessageReward ();
 			}
 		} else if (type == 7 || type == 8 || type == 9 || type == 10 || type == 11 || type == 12) {
 			int quantity = 0;

@@ -570,7 +570,7 @@ public class ResultScreen : MonoBehaviour
 			column++;
 			
 			if (column > 3) {
-				if (i < PlayerData.inventory.Length - 1)
+				if (i < StageData.treasureCollect - 1)
 				{
 					column = 0;
 					row++;

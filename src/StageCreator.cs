@@ -48,7 +48,9 @@ public class StageCreator : MonoBehaviour {
 		BattlePlay.Instance.modeGame = StageData.currentChosenMode;
 
 		Dictionary.StageEntry stageentry;
-		if (StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE) {
+		if (SceneManager.GetActiveScene ().name == "GameAreaTutorial") {
+			stageentry = Dictionary.StageDict.tutorStageEntry;
+		} else if (StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE) {
 			stageentry = Dictionary.StageDict
 				.HalloweenStages [StageData.currentChosenLevel - 1];
 		} else {

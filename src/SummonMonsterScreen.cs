@@ -412,7 +412,7 @@ public class SummonMonsterScreen : MonoBehaviour
 		PlayerData.ReduceGem (1);
 		PlayerData.AddInventorySpace (5);
 		ShowMessageReward ();
-		this.gameObject.SetActive (false);
+		HideShopGem ();
 	}
 
 }

@@ -242,11 +242,50 @@ public class BattleTests : IDisposable
 		}
 		Assert.True(ResultScreen.Instance.buttonSuccessMain.interactable);
 		int before = PlayerData.TotalMonsterInInventory();
+		StageData.getTicket = false; // no video offer on the way home
 		ResultScreen.Instance.homeButtonListener();
 		Object.FindObjectOfType<LevelUpPopup>().OkButtonListener(); // stage 8's XP levels a new player up
 		Assert.Equal(before + 2, PlayerData.TotalMonsterInInventory());
 		Run(0.2f);
 		Assert.Equal("MainScreen", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void AFullInventoryAfterABattleGetsMoreSpaceBoughtWithGemsFromTheShop()
+	{
+		StartBattle("GameArea", 8);
+		while (PlayerData.GetNewMonster(28)) { }
+		int monsters = PlayerData.TotalMonsterInInventory();
+		PlayerData.stat_gem = 0;
+		StageData.treasureCollect = 2;
+		EnemyTotem.HP = 10;
+		CastFire();
+		Run(10f);
+		UnlockNewMonster newMonster = BattleScreen.Instance.newMonsterScreen.GetComponent<UnlockNewMonster>();
+		for (int i = 0; i < 2 && newMonster.gameObject.activeSelf; i++) {
+			newMonster.CloseButtonListener();
+			Run(1f);
+		}
+		StageData.getTicket = false;
+		ResultScreen.Instance.homeButtonListener();
+		Object.FindObjectOfType<LevelUpPopup>().OkButtonListener();
+
+		// no gem for the space: to the gem shop, a pack of 10, then the space is bought and shown
+		Object.FindObjectOfType<MoreInventoryPopupInResult>().confirmButtonListener();
+		Object.FindObjectOfType<MoreThingPopup>().confirmButtonListener();
+		Run(0.5f);
+		Object.FindObjectOfType<ShopGemScreen>().buttonShopListener(7);
+		Object.FindObjectOfType<MoreInventoryPopupInResult>().confirmButtonListener();
+		Object.FindObjectOfType<RewardPopup>().confirmButtonListener();
+		Run(0.1f);
+		RewardPopup reward = Object.FindObjectOfType<RewardPopup>();
+		Assert.True(reward.gameObject.activeInHierarchy);
+		Assert.Equal("Inventory Increased!", reward.titleText.text);
+		Assert.Equal(9, PlayerData.stat_gem);
+		reward.confirmButtonListener();
+		Run(0.2f);
+		Assert.Equal("MainScreen", SceneManager.GetActiveScene().name);
+		Assert.Equal(monsters + 2, PlayerData.TotalMonsterInInventory());
 	}
 
 	[Fact]
@@ -266,6 +305,18 @@ public class BattleTests : IDisposable
 		Assert.Equal("You have run out of mana. You can buy them from the main menu.",
 			BattleScreen.Instance.popupMessage.GetComponent<MessagePopup>().commentText.text);
 		Assert.Empty(errors);
+
+		// online before the tutorial's end there is no cloud save, and the retry goes on
+		PlayerData.stat_life = 1;
+		App.GetInstance().isOffline = false;
+		App.GetInstance().tutorialUpgradeEnd = false;
+		if (ShamanServiceConnector.Instance == null)
+			new GameObject("ShamanServiceConnector").AddComponent<ShamanServiceConnector>();
+		BattleScreen lost = BattleScreen.Instance;
+		ResultScreen.Instance.retryButtonListener();
+		Run(0.5f);
+		Assert.NotSame(lost, BattleScreen.Instance);
+		Assert.Equal(0, PlayerData.stat_life);
 	}
 
 	[Fact]
@@ -402,6 +453,14 @@ public class BattleTests : IDisposable
 		Run(0.5f);
 		Assert.Equal(gems + 20, PlayerData.stat_gem);
 		Assert.Equal("MainScreen", SceneManager.GetActiveScene().name);
+		Assert.Empty(errors);
+
+		// the tutorial battle is the tutorial's stage whatever stage was last chosen
+		Prepare(5);
+		App.GetInstance().tutorialEnd = false;
+		SceneManager.LoadScene("GameAreaTutorial");
+		Run(3.5f);
+		Assert.Equal(Dictionary.StageDict.tutorStageEntry.typeStage, BattlePlay.Instance.typeStage);
 		Assert.Empty(errors);
 	}
 
@@ -550,5 +609,13 @@ public class BattleTests : IDisposable
 		Assert.NotEqual(before, Board.arrayGame);
 		Assert.Equal(PlayerData.stat_hp / 2, BattlePlay.Instance.GetShamanPlayerLifes());
 		Assert.False(BattleScreen.Instance.ButtonRefresh.interactable);
+
+		// a heal cast while a hit waits on the shaman: each is counted as itself
+		int life = BattlePlay.Instance.GetShamanPlayerLifes();
+		Board.CreateSpellBlock(15);
+		Tap(MainBoard.COLS / 2, MainBoard.ROWS / 2);
+		BattlePlay.Instance.DamageShamanPlayer(50);
+		Run(1.5f);
+		Assert.InRange(BattlePlay.Instance.GetShamanPlayerLifes() - (life - 50), 90, 110); // heals vary by 10%
 	}
 }

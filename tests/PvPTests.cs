@@ -164,6 +164,12 @@ public class PvPTests : IDisposable
 		battle.spellMagic(14);
 		RunUntil(() => enemyTotem.HP < life);
 
+		// the host's blizzard hits this side's totem, as its other spells do
+		Monsters playerTotem = battle.shamanPlayer.GetComponent<Monsters>();
+		life = playerTotem.HP;
+		Host("click BattlePlayPvP.spellMagic 11");
+		RunUntil(() => playerTotem.HP < life);
+
 		// the host's spells hit this side's totem until it falls: the host wins, and this side is shown only the defeat
 		List<string> opened = new List<string>();
 		Engine.activated = go => opened.Add(go.name);

@@ -698,7 +698,7 @@ namespace Common{
 			if(EffectHIt.Count <= 0){
 				GameObject temp = (GameObject)Instantiate(gameEffect[0],new Vector3(0, 0, 0), Quaternion.identity);
 				temp.transform.parent = transform;
-				temp.transform.localPosition = thisPos;
+				temp.transform.position = thisPos;
 				temp.GetComponent<hitEffect>().playSound();
 				EffectHIt.Add(temp);  
 			}else{
@@ -759,7 +759,9 @@ namespace Common{
 				indexEnemy = 0;
 			}
 
-			if(enemyCalls[indexEnemy]!=string.Empty && timerOrWaveEnd!=-1){
+			if(enemyCalls[indexEnemy]==string.Empty){
+				indexEnemy++;
+			}else if(timerOrWaveEnd!=-1){
 				string kode = enemyCalls[indexEnemy].Substring(0,1);
 				kode = kode.ToLower();
 				if(kode == "m"){

@@ -321,7 +321,7 @@ namespace Monster
       }
       else if (StageData.isPvP && !StageData.asClient) // Melakukan damage saat sebagai host
       {
-        int dm = damage + (Mathf.RoundToInt((((UnityEngine.Random.Range(0, 10)) * damage) / 100)));
+        int dm = damage + (Mathf.RoundToInt((((UnityEngine.Random.Range(0, 10)) * damage) / 100f)));
 
         int otherType = enemyTarget.GetComponent<Monsters>().type;
         float extraMultiplier = Utils.GetDamageMultiplierFromType(type, otherType);
@@ -355,7 +355,7 @@ namespace Monster
       // PVE Mode
       else
       {
-        int dm = damage + (Mathf.RoundToInt((((UnityEngine.Random.Range(0, 10)) * damage) / 100)));
+        int dm = damage + (Mathf.RoundToInt((((UnityEngine.Random.Range(0, 10)) * damage) / 100f)));
 
         int otherType = enemyTarget.GetComponent<Monsters>().type;
         float extraMultiplier = Utils.GetDamageMultiplierFromType(type, otherType);
@@ -471,14 +471,14 @@ namespace Monster
 
     protected virtual void CountDamage()
     {
-      Damage d = (Damage)dmgEnemy[0];
+      Damage d = (Damage)System.Array.Find(dmgEnemy.ToArray(), e => ((Damage)e).color != COLOR_GREEN);
 
       int dmg = d.dmg;
       int color = d.color;
 
-      dmgEnemy.RemoveAt(0);
+      dmgEnemy.Remove(d);
 
-      if (!isInvincible)
+      if (!isInvincible && !(StageData.isPvP && StageData.asClient && thisIsTotem)) // the host sends the totems' lives
         HP -= dmg;
 
       if (HP < 0)
@@ -496,7 +496,7 @@ namespace Monster
           BattlePlayPvP.mPvPInstance.SendTotemUpdateLife(this.name, HP);
         else
         {
-          if (HP <= 0)
+          if (HP <= 0 && !isDead)
             BattlePlayPvP.mPvPInstance.SendKillMonster(this.name);
         }
       }
@@ -527,10 +527,10 @@ namespace Monster
 
     protected virtual void CountHeal()
     {
-      Damage d = (Damage)dmgEnemy[0];
+      Damage d = (Damage)System.Array.Find(dmgEnemy.ToArray(), e => ((Damage)e).color == COLOR_GREEN);
       int dmg = d.dmg;
       dmg = Mathf.RoundToInt(Mathf.Abs(dmg));
-      dmgEnemy.RemoveAt(0);
+      dmgEnemy.Remove(d);
 
       if (HP <= 0)
         return;
@@ -565,7 +565,7 @@ namespace Monster
 
       foreach (var item in enemies)
       {
-        int dm = damage + (Mathf.RoundToInt((((UnityEngine.Random.Range(0, 10)) * damage) / 100)));
+        int dm = damage + (Mathf.RoundToInt((((UnityEngine.Random.Range(0, 10)) * damage) / 100f)));
 
         int otherType = item.GetComponent<Monsters>().type;
         float extraMultiplier = Utils.GetDamageMultiplierFromType(type, otherType);

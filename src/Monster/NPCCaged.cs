@@ -92,7 +92,7 @@ namespace Monster
     protected void RefreshCageHealthBar()
     {
       Utils.Log("curHPCage " + curHPCage + " " + TOTALHPCAGE);
-      if (GetComponent<HPbar>() != null)
+      if (cageHP.GetComponent<HPbar>() != null)
         cageHP.GetComponent<HPbar>().RefreshHealthBar(curHPCage, TOTALHPCAGE);
     }
 
