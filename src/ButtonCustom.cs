@@ -115,7 +115,7 @@ public class ButtonCustom : MonoBehaviour {
 					ProcessButton();
 				}
 			} else if (touch.phase == TouchPhase.Moved) {
-				if (touch.deltaPosition.x > 1 || touch.deltaPosition.y > 1) {
+				if (Mathf.Abs (touch.deltaPosition.x) > 1 || Mathf.Abs (touch.deltaPosition.y) > 1) {
 					isDrag = true;		
 				}
 
@@ -124,6 +124,7 @@ public class ButtonCustom : MonoBehaviour {
 				if ((!animating) && (!dontShowAnimate)) {
 					goBig = true;
 					goSmall = false;
+					timer = 0;
 				}
 			}
 		}
@@ -138,6 +139,7 @@ public class ButtonCustom : MonoBehaviour {
 		if ((!animating) && (!dontShowAnimate)) {
 			goBig = false;
 			goSmall = true;
+			timer = 0;
 		}
 	}
 

@@ -391,6 +391,8 @@ public class MainScreen : MonoBehaviour
         int[] totalPerLevel = new int[105];
 
         int counter = allRelations.Length > 10 ? 10 : allRelations.Length;
+        foreach (Transform oldLocBar in cLocationHolder.transform)
+            if (oldLocBar.gameObject != templateLocationList) Destroy(oldLocBar.gameObject);
 
         for (int i = 0; i < (counter); i++)
         {
@@ -454,6 +456,7 @@ public class MainScreen : MonoBehaviour
     {
         navigation.Clear();
         navigation.Add(CHOOSE_STAGE);
+        status = CHOOSE_STAGE;
     }
 
     protected void AddNavigation(byte codeWindow)
@@ -687,6 +690,7 @@ public class MainScreen : MonoBehaviour
         if (prevWindow == current)
         {
             ReturnToPreviourWindow();
+            return;
         }
 
         status = current;
@@ -735,7 +739,7 @@ public class MainScreen : MonoBehaviour
                 ShowCharacterUpgradeWindow();
                 break;
             case FRIEND_POINT_POPUP:
-                ShowCharacterUpgradeWindow();
+                ShowFriendPointPopup();
                 break;
             case MONSTER_STATUS_POPUP:
                 ReturnToPreviourWindow();
@@ -1808,6 +1812,7 @@ public class MainScreen : MonoBehaviour
         popupWebView.GetComponent<PopUpWebView>().Show(false);
         webviewPrefab.Hide();
         webviewPrefab.gameObject.SetActive(false);
+        webviewPrefab.OnLoadComplete -= LoadWebComplete;
         ReturnToPreviourWindow();
     }
 
@@ -1825,7 +1830,6 @@ public class MainScreen : MonoBehaviour
         }
         status = SHOW_TRANSFER_CODE;
         AddNavigation(SHOW_TRANSFER_CODE);
-        GAMESTATE = SHOW_TRANSFER_CODE;
         popupTransferCode.GetComponent<ExportTransferCodePopup>().Show(true);
     }
 
@@ -1843,7 +1847,6 @@ public class MainScreen : MonoBehaviour
         }
         status = SHOW_STAGE_EVENT_HALLOWEEN;
         AddNavigation(SHOW_STAGE_EVENT_HALLOWEEN);
-        GAMESTATE = SHOW_STAGE_EVENT_HALLOWEEN;
         EventWindow.GetComponent<EventStageListScreen>().Show(true);
     }
 

@@ -71,7 +71,7 @@ public class MissionScreen : MenuScreen {
         }
 
         objectiveText.text = objText;
-        stageTitle.text = info.Desc;
+        stageTitle.text = "Stage " + StageData.currentChosenLevel;
         stageDesc.text = info.Desc;
 
         switch (info.typeBG) {

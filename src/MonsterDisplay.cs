@@ -50,6 +50,7 @@ public class MonsterDisplay : MonoBehaviour {
 		{
 			Destroy(createdBalls[i] as GameObject);
 		}
+		createdBalls.Clear();
 	}
 	
 	private void CreateBalls()

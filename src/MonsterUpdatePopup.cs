@@ -89,6 +89,9 @@ public class MonsterUpdatePopup : MonsterStatusPopup {
 		if (timer >= 1.0f) {
 			if (tempXP == tempMaximumXP) {
 				tempLevel++;
+				if (tempLevel >= 80) {
+					fillXP = 0;
+				}
 				SFXObject.Instance.PlaySoundFX (levelupSFX);
 				SFXObject.Instance.PlaySoundFX (barfillSFX);
 				curMonsterObject.UpdateStats (1);

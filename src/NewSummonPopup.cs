@@ -48,6 +48,7 @@ public class NewSummonPopup : MonsterStatusPopup {
         int codeMonster = monstersSummoned[curMonsterShownNumber];
         if (codeMonster == 0) {
             OkButtonListener();
+            return;
         }
         int levelMonster = 1;
         numberShow = codeMonster;

@@ -51,6 +51,8 @@ public class PVPBattleScreen : MenuScreen {
 		Common.Utils.Log("Connect Master Server ");
 		ConnectMaster.Instance.InitServer();
 		ConnectMaster.Instance.LaunchServer();
+		ConnectMaster.Instance.serverRegistered -= ServerRegistered;
+		ConnectMaster.Instance.serverReceived -= ServerListReceived;
 		ConnectMaster.Instance.serverRegistered += ServerRegistered;
 		ConnectMaster.Instance.serverReceived += ServerListReceived;
 	}

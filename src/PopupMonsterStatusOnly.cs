@@ -23,6 +23,7 @@ public class PopupMonsterStatusOnly : MonsterStatusPopup {
         if (codeMonster == 0)
         {
             OkButtonListener();
+            return;
         }
         int levelMonster = 1;
         numberShow = codeMonster;

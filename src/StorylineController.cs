@@ -119,6 +119,7 @@ public class StorylineController : MonoBehaviour {
 			LeftSideSpeak(int.Parse(parts[1]), parts[2]);
 			break;
 		case "LR":	
+			LeftSideRemoved();
 			curLine++;
 			ProgressStoryLine ();			
 			break;

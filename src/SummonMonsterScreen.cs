@@ -157,7 +157,7 @@ public class SummonMonsterScreen : MonoBehaviour
 		int id = 0;
 		int rand = Random.Range (0, 100);
 
-		if (rand > 99) {
+		if (rand > 98) {
 			id = RandomizeMonster (5, 5);
 		} else if (rand > 95) {
 			id = RandomizeMonster (4, 4);

@@ -150,6 +150,8 @@ public class TitleScreen : MonoBehaviour {
 	protected void DisconnectedState()
 	{
 		GAMESTATE = STATE_RUNNING;
+		UnInitWebServiceConnection();
+		InitWebServiceConnection();
 
 		messagePopup.GetComponent<MessagePopup>().SetComment(6);
 

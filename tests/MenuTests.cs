@@ -75,6 +75,15 @@ public class MenuTests
 		Find<ConfirmPayPopup>().confirmButtonListener();
 		Assert.Equal("You need more Gem.\nGo to shop now?", Find<MoreThingPopup>().commentText.text);
 		Assert.Equal("MainScreen", SceneManager.GetActiveScene().name);
+
+		// the basic summon's top roll gives a five-star monster
+		System.Reflection.MethodInfo basic = typeof(SummonMonsterScreen).GetMethod("RandomizeForBasic",
+			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		SummonMonsterScreen summon = new GameObject("summon").AddComponent<SummonMonsterScreen>();
+		bool fiveStar = false;
+		for (int i = 0; i < 3000 && !fiveStar; i++)
+			fiveStar = Utils.GetStarNumberOfMonster((int)basic.Invoke(summon, null)) == 5;
+		Assert.True(fiveStar);
 	}
 
 	[Fact]
@@ -259,7 +268,12 @@ public class MenuTests
 	[Fact]
 	public void SoundAndMusicSwitchesAreKeptAfterRestart()
 	{
-		Start().ButtonSettingListener();
+		MainScreen main = Start();
+		main.ButtonSettingListener();
+		main.ButtonSettingListener(); // tapped again while open: closing still goes back to the map
+		main.CloseSettingWindow();
+		Assert.True(main.map.activeSelf);
+		main.ButtonSettingListener();
 		SettingScreen setting = Find<SettingScreen>();
 		setting.SoundButtonListener();
 		setting.MusicButtonListener();
@@ -284,6 +298,8 @@ public class MenuTests
 		Run(1f);
 		MissionScreen mission = Find<MissionScreen>();
 		StageData.starStage[0] = 0;
+		Assert.Equal("Stage 1", mission.stageTitle.text);
+		Assert.Equal(StageDict.stages[0].Desc, mission.stageDesc.text);
 		Assert.Equal("Destroy Enemy Totem.", mission.objectiveText.text);
 		Assert.True(mission.hardButton.interactable);
 		Assert.False(mission.challengeButton.interactable);
@@ -302,6 +318,11 @@ public class MenuTests
 		Assert.Same(helper, App.GetInstance().curFriend);
 		Assert.True(panel.toogleObject.activeSelf);
 		Assert.Equal(PlayerData.MAX_LIFE - 1, PlayerData.stat_life);
+
+		// a helper with fewer than four monsters in use: the rest of the slots stay empty
+		helper.monsterUsed = "[0]";
+		helper.GetUserMonsters();
+		Assert.Equal(new[] { 3, -1, -1, -1 }, helper.monsterUseType);
 	}
 
 	[Fact]
@@ -317,7 +338,8 @@ public class MenuTests
 		first.EnterBattleEventListener();
 		Run(1f);
 		Assert.Equal(StageData.HALLOWEEN_EVENT_STAGE, StageData.statusStageType);
-		Assert.Equal(StageDict.HalloweenStages[0].Desc, Find<MissionScreen>().stageTitle.text);
+		Assert.Equal("Stage 1", Find<MissionScreen>().stageTitle.text);
+		Assert.Equal(StageDict.HalloweenStages[0].Desc, Find<MissionScreen>().stageDesc.text);
 	}
 
 	[Fact]
@@ -342,5 +364,8 @@ public class MenuTests
 		FriendListPanel panel = Find<FriendListPanel>();
 		Assert.Equal("sinta", panel.nameText.text);
 		Assert.False(panel.askButton.interactable); // asked today already
+		friend.monsterUsed = "[0]";
+		friend.GetUserMonsters();
+		Assert.Equal(new[] { 5, -1, -1, -1 }, friend.monsterUseType);
 	}
 }

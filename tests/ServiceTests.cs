@@ -128,6 +128,10 @@ public class ServiceTests : IDisposable
 		gift.claimed = true;
 		Assert.True(Ask<bool>(h => connector.dUpdateMail += h.Invoke, () => connector.UpdateMail(gift)));
 		Assert.Equal("go~50", Inbox(ann).Single().bonus);
+
+		// a mail sent with no bonus is read back as one without
+		Assert.True(SendMail(ann.UserDataId, "bob", null));
+		Assert.Equal("", Inbox(ann).Single(m => m.bonus != "go~50").bonus);
 	}
 
 	[Fact]

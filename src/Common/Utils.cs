@@ -194,7 +194,7 @@ namespace Common
         public static string MoneyString(int money)
         {
             string result = money.ToString("C0");
-            result = result.Substring(1);
+            result = result.Replace(System.Globalization.NumberFormatInfo.CurrentInfo.CurrencySymbol, string.Empty).Trim();
             return result;
         }
 

@@ -38,9 +38,9 @@ namespace RenleLia
         {
             objectId = Convert.ToInt32(iDict["objectId"]);
             UserDataId = Convert.ToInt32(iDict["UserDataId"]);
-            from = iDict["from"].ToString();
-            message = iDict["message"].ToString();
-            bonus = iDict["bonus"].ToString();
+            from = Convert.ToString(iDict["from"]);
+            message = Convert.ToString(iDict["message"]);
+            bonus = Convert.ToString(iDict["bonus"]);
             claimed = Convert.ToBoolean(iDict["claimed"]);
             expiredAt = Common.Utils.converterDateTime(iDict["expiredAt"].ToString());
             createdAt = Common.Utils.converterDateTime(iDict["createdAt"].ToString());
@@ -103,7 +103,7 @@ namespace RenleLia
         public void GetUserMonsters()
         {
             int[] result;
-            result = new int[4];
+            result = new int[] { -1, -1, -1, -1 };
 
             string[] temp;
             temp = Common.Utils.SplitArrayString(monsterUsed);
@@ -372,7 +372,7 @@ namespace RenleLia
         public void GetUserMonsters()
         {
             int[] result;
-            result = new int[4];
+            result = new int[] { -1, -1, -1, -1 };
 
             string[] temp;
             temp = Common.Utils.SplitArrayString(monsterUsed);
