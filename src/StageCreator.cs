@@ -47,16 +47,7 @@ public class StageCreator : MonoBehaviour {
 	protected void SetStageStats(){
 		BattlePlay.Instance.modeGame = StageData.currentChosenMode;
 
-		Dictionary.StageEntry stageentry;
-		if (SceneManager.GetActiveScene ().name == "GameAreaTutorial") {
-			stageentry = Dictionary.StageDict.tutorStageEntry;
-		} else if (StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE) {
-			stageentry = Dictionary.StageDict
-				.HalloweenStages [StageData.currentChosenLevel - 1];
-		} else {
-			stageentry = Dictionary.StageDict
-				.stages [StageData.currentChosenLevel - 1];
-		}
+		Dictionary.StageEntry stageentry = Utils.GetStageEntry ();
 			
 		BattlePlay.Instance.typeStage = stageentry.typeStage;
 		BattlePlay.Instance.enemyType = stageentry.typeEnemy;
