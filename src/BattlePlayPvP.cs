@@ -481,10 +481,10 @@ public class BattlePlayPvP : BattlePlay {
 
 	public void SendDamageCall (string momon, int dmg)
 	{
-		int tttt = 0;
-		int.TryParse (momon.Split ('_') [1], out tttt);
-		if (!float.IsNaN (tttt)) {
-			GameNetwork.Instance.SendDamageNumber (StageData.pvpID, tttt, dmg);
+		int monsterID = 0;
+		int.TryParse (momon.Split ('_') [1], out monsterID);
+		if (!float.IsNaN (monsterID)) {
+			GameNetwork.Instance.SendDamageNumber (StageData.pvpID, monsterID, dmg);
 		}
 	}
 
@@ -506,10 +506,10 @@ public class BattlePlayPvP : BattlePlay {
 
 	public void SendKillMonster (string momon)
 	{
-		int tttt = 0;
-		int.TryParse (momon.Split ('_') [1], out tttt);
-		if (!float.IsNaN (tttt)) {
-			GameNetwork.Instance.SendKillMomon (StageData.pvpID, tttt);
+		int monsterID = 0;
+		int.TryParse (momon.Split ('_') [1], out monsterID);
+		if (!float.IsNaN (monsterID)) {
+			GameNetwork.Instance.SendKillMomon (StageData.pvpID, monsterID);
 		}
 	}
 
