@@ -490,18 +490,18 @@ public class BattlePlayPvP : BattlePlay {
 
 	public void SendSpellDamageCall (string momon, int dmg)
 	{
-		int spellID = 0;
-		int.TryParse (momon.Split ('_') [1], out spellID);
-		if (!float.IsNaN (spellID)) {
-			GameNetwork.Instance.SendDamageSpellNumber (StageData.pvpID, spellID, dmg);
+		int monsterID = 0;
+		int.TryParse (momon.Split ('_') [1], out monsterID);
+		if (!float.IsNaN (monsterID)) {
+			GameNetwork.Instance.SendDamageSpellNumber (StageData.pvpID, monsterID, dmg);
 		}
 	}
 
 	public void SendSpellHealCall (string momon, int heal)
 	{
-		int spellID = 0;
-		int.TryParse (momon.Split ('_') [1], out spellID);
-		GameNetwork.Instance.SendHealSpellNumber (StageData.pvpID, spellID, heal);
+		int monsterID = 0;
+		int.TryParse (momon.Split ('_') [1], out monsterID);
+		GameNetwork.Instance.SendHealSpellNumber (StageData.pvpID, monsterID, heal);
 	}
 
 	public void SendKillMonster (string momon)
