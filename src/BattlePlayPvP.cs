@@ -131,16 +131,16 @@ public class BattlePlayPvP : BattlePlay {
 
 	protected void InstantiateSpell (int numberSpell, string tag)
 	{
-		float PositionBlizzard = batasKiri.x + 0.3f;
-		float PositionVine = batasKanan.x + 5f;
+		float locateX = batasKiri.x + 0.3f;
+		float batasRight = batasKanan.x + 5f;
 		switch (numberSpell) {
 		case 11:
 			//SCREEN--------------------------------------blizzard
-			for (; PositionBlizzard < PositionVine;) {
-				GameObject g = Instantiate (gameEffect [3], new Vector3 (PositionBlizzard, 8.6f, 0f), Quaternion.identity)
+			for (; locateX < batasRight;) {
+				GameObject g = Instantiate (gameEffect [3], new Vector3 (locateX, 8.6f, 0f), Quaternion.identity)
 				as GameObject;
 				g.transform.parent = transform; 
-				PositionBlizzard = PositionBlizzard + 7.68f;
+				locateX = locateX + 7.68f;
 			}
 			if (tag == "Player") {
 				DamageWithSpell (PlayerData.stat_damage_blizzard, "Enemy");
@@ -152,11 +152,11 @@ public class BattlePlayPvP : BattlePlay {
 
 		case 12:
 			//SCREEN--------------------------------------vine
-			for (; PositionBlizzard < PositionVine;) {
-				GameObject h = Instantiate (gameEffect [5], new Vector3 (PositionBlizzard, 8.6f, 0f), Quaternion.identity)
+			for (; locateX < batasRight;) {
+				GameObject h = Instantiate (gameEffect [5], new Vector3 (locateX, 8.6f, 0f), Quaternion.identity)
 				as GameObject;
 				h.transform.parent = transform; 
-				PositionBlizzard = PositionBlizzard + 7.68f;
+				locateX = locateX + 7.68f;
 			}
 			if (tag == "Player") {
 				DamageWithSpell (PlayerData.stat_damage_vine, "Enemy");
@@ -168,8 +168,8 @@ public class BattlePlayPvP : BattlePlay {
 
 		case 13:
 			//SCREEN--------------------------------------hole
-			PositionVine = PositionVine - 4.5f;
-			GameObject k = Instantiate (gameEffect [6], new Vector3 (PositionVine, 8.6f, 0f), Quaternion.identity)
+			batasRight = batasRight - 4.5f;
+			GameObject k = Instantiate (gameEffect [6], new Vector3 (batasRight, 8.6f, 0f), Quaternion.identity)
 			as GameObject;
 			k.transform.parent = transform; 
 			if (tag == "Player") {
@@ -185,11 +185,11 @@ public class BattlePlayPvP : BattlePlay {
 
 		case 14:
 			//SCREEN--------------------------------------fire
-			for (; PositionBlizzard < PositionVine;) {
-				GameObject l = Instantiate (gameEffect [2], new Vector3 (PositionBlizzard, 8.6f, 0f), Quaternion.identity)
+			for (; locateX < batasRight;) {
+				GameObject l = Instantiate (gameEffect [2], new Vector3 (locateX, 8.6f, 0f), Quaternion.identity)
 				as GameObject;
 				l.transform.parent = transform; 
-				PositionBlizzard = PositionBlizzard + 7.68f;
+				locateX = locateX + 7.68f;
 			}
 			if (tag == "Player") {
 				DamageWithSpell (PlayerData.stat_damage_fire, "Enemy");
@@ -201,8 +201,8 @@ public class BattlePlayPvP : BattlePlay {
 
 		case 15:
 			//SCREEN--------------------------------------heal
-			PositionVine = PositionVine - 4.5f;
-			GameObject Playernp = Instantiate (gameEffect [7], new Vector3 (PositionVine, 8.6f, 0f), Quaternion.identity)
+			batasRight = batasRight - 4.5f;
+			GameObject Playernp = Instantiate (gameEffect [7], new Vector3 (batasRight, 8.6f, 0f), Quaternion.identity)
 			as GameObject;
 			Playernp.transform.parent = transform; 
 			GameObject[] dp = GameObject.FindGameObjectsWithTag (tag);
@@ -223,11 +223,11 @@ public class BattlePlayPvP : BattlePlay {
 
 		case 16:
 			//SCREEN--------------------------------------thunder
-			for (; PositionBlizzard < PositionVine;) {
-				GameObject p = Instantiate (gameEffect [4], new Vector3 (PositionBlizzard, 8.6f, 0f), Quaternion.identity)
+			for (; locateX < batasRight;) {
+				GameObject p = Instantiate (gameEffect [4], new Vector3 (locateX, 8.6f, 0f), Quaternion.identity)
 				as GameObject;
 				p.transform.parent = transform; 
-				PositionBlizzard = PositionBlizzard + 7.68f;
+				locateX = locateX + 7.68f;
 			}
 			if (tag == "Player") {
 				DamageWithSpell (PlayerData.stat_damage_thunder, "Enemy");
