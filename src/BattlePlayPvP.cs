@@ -202,14 +202,14 @@ public class BattlePlayPvP : BattlePlay {
 		case 15:
 			//SCREEN--------------------------------------heal
 			batasRight = batasRight - 4.5f;
-			GameObject Playernp = Instantiate (gameEffect [7], new Vector3 (batasRight, 8.6f, 0f), Quaternion.identity)
+			GameObject healEffect = Instantiate (gameEffect [7], new Vector3 (batasRight, 8.6f, 0f), Quaternion.identity)
 			as GameObject;
-			Playernp.transform.parent = transform; 
-			GameObject[] dp = GameObject.FindGameObjectsWithTag (tag);
-			for (int Index2 = 0; Index2 < dp.Length; ++Index2) {
-				GameObject PlayerHp = Instantiate (gameEffect [8], dp [Index2].transform.position, Quaternion.identity)
+			healEffect.transform.parent = transform; 
+			GameObject[] monsterWithTag = GameObject.FindGameObjectsWithTag (tag);
+			for (int Index2 = 0; Index2 < monsterWithTag.Length; ++Index2) {
+				GameObject healparticle = Instantiate (gameEffect [8], monsterWithTag [Index2].transform.position, Quaternion.identity)
 				as GameObject;
-				PlayerHp.transform.parent = transform; 
+				healparticle.transform.parent = transform; 
 			}
 
 			if (tag == "Player") {
