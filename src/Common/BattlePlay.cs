@@ -916,33 +916,33 @@ namespace Common{
 #endregion
         }
 		protected virtual void PulledWithSpell(int far, string tag){
-			GameObject[]bg = GameObject.FindGameObjectsWithTag(tag);
+			GameObject[]monsterWithTag = GameObject.FindGameObjectsWithTag(tag);
 			
-			for(int i=0;i<bg.Length;i++){
-				bg[i].GetComponent<Monsters>().GetPulledBySpell(far);
+			for(int i=0;i<monsterWithTag.Length;i++){
+				monsterWithTag[i].GetComponent<Monsters>().GetPulledBySpell(far);
 			}
 		}
         protected virtual void DamageWithSpell(int dmg, string tag)
         {
-			GameObject[]bg = GameObject.FindGameObjectsWithTag(tag);
+			GameObject[]monsterWithTag = GameObject.FindGameObjectsWithTag(tag);
 			
-			for(int i=0;i<bg.Length;i++){
+			for(int i=0;i<monsterWithTag.Length;i++){
 				float range = 0.1f * dmg;
 				float randomValue = UnityEngine.Random.Range(-1*range, range);
 				
 				int newValue = dmg+Mathf.RoundToInt(randomValue);
-				bg[i].GetComponent<Monsters>().GetHitBySpell(newValue, "Player");
+				monsterWithTag[i].GetComponent<Monsters>().GetHitBySpell(newValue, "Player");
 			}
 		}
 		protected virtual void HealWithSpell(int dmg, string tag){
-			GameObject[]bg = GameObject.FindGameObjectsWithTag(tag);
+			GameObject[]monsterWithTag = GameObject.FindGameObjectsWithTag(tag);
 			
-			for(int i=0;i<bg.Length;i++){
+			for(int i=0;i<monsterWithTag.Length;i++){
 				float range = 0.1f * dmg;
 				float randomValue = UnityEngine.Random.Range(-1*range, range);
 				
 				int newValue = dmg+Mathf.RoundToInt(randomValue);
-				bg[i].GetComponent<Monsters>().GetHealBySpell(newValue, "Player");
+				monsterWithTag[i].GetComponent<Monsters>().GetHealBySpell(newValue, "Player");
 			}
 		}
 		public virtual void EndGame(bool result){
