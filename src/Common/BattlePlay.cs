@@ -78,9 +78,7 @@ namespace Common{
                 stage = Dictionary.StageDict.stages[StageData.currentChosenLevel-1];
             }
 
-            int bgType = stage.typeBG;
-
-            SetBackground(bgType);
+            SetBackground(stage.typeBG);
         } //SetBackground()
 		public virtual void SetStageFromCreator(){
 			Utils.Log( "Set Stage From Creator "+typeStage);
