@@ -190,7 +190,7 @@ public class PVPBattleScreen : MenuScreen {
 
 
 	public void SendAcceptResult(bool acc){
-		GameNetwork.Instance.SendAccept( StageData.pvpID,  (acc ? 1 : 0)		);
+		GameNetwork.Instance.SendAccept( StageData.pvpID,  (acc ? ACCEPT : REFUSE)		);
 		
 		// kalo terima masuk ke Battle Screen
 		if ( acc ) GoToBattleScreen();
@@ -207,7 +207,7 @@ public class PVPBattleScreen : MenuScreen {
 	// result dari temen
 	public void IsAcceptedToBattle(int accept){
 		MainScreen.Instance.CloseConnecting();
-		if (accept == 1){
+		if (accept == ACCEPT){
 			GoToBattleScreen();
 		}else{
 			ConnectMaster.Instance.StopConnection();
