@@ -178,12 +178,10 @@ public class PVPBattleScreen : MenuScreen {
 			posY++;
 		}
 		
-		Vector2 temp1 = new Vector2(0f,0f);
-		parentDisplay.GetComponent<RectTransform>().offsetMax = temp1;
+		parentDisplay.GetComponent<RectTransform>().offsetMax = new Vector2(0f,0f);
 		float min = TOP_VALUE + (posY+1)*		HEIGHT_VALUE;
 		if (min > 0) min = 0;
-		Vector2 temp = new Vector2(0f,min);
-		parentDisplay.GetComponent<RectTransform>().offsetMin = temp;
+		parentDisplay.GetComponent<RectTransform>().offsetMin = new Vector2(0f,min);
 		
 		CloseLoading();
 	}
