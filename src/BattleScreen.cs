@@ -1021,8 +1021,8 @@ public class BattleScreen : MonoBehaviour
 
 	protected void CheckAvailableToShop ()
 	{
-		int totalIncorteOne = Mathf.FloorToInt ((float)(PlayerData.stat_money / 350));
-		int totalIncorteTwo = Mathf.FloorToInt ((float)(PlayerData.stat_gem / 5));
+		int totalIncorteOne = Mathf.FloorToInt (PlayerData.stat_money / Utils.PRICE_NORMAL);
+		int totalIncorteTwo = Mathf.FloorToInt (PlayerData.stat_gem / Utils.PRICE_SILVER);
 		int totalInco = totalIncorteOne + totalIncorteTwo;
 		if (totalInco > 0) {
 			ShowMessageBuyMonster ();
