@@ -1021,10 +1021,9 @@ public class BattleScreen : MonoBehaviour
 
 	protected void CheckAvailableToShop ()
 	{
-		int totalIncorteOne = Mathf.FloorToInt (PlayerData.stat_money / Utils.PRICE_NORMAL);
-		int totalIncorteTwo = Mathf.FloorToInt (PlayerData.stat_gem / Utils.PRICE_SILVER);
-		int totalInco = totalIncorteOne + totalIncorteTwo;
-		if (totalInco > 0) {
+		int normalSummons = Mathf.FloorToInt (PlayerData.stat_money / Utils.PRICE_NORMAL);
+		int silverSummons = Mathf.FloorToInt (PlayerData.stat_gem / Utils.PRICE_SILVER);
+		if (normalSummons + silverSummons > 0) {
 			ShowMessageBuyMonster ();
 		} else {
 			ShowMessageUpgradeTeam ();
