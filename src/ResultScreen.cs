@@ -205,7 +205,7 @@ public class ResultScreen : MonoBehaviour
 		
 		PlayerData.stat_maxxp = Common.Utils.GetMaximumXPForLevel (PlayerData.stat_level);
 
-		if (PlayerData.stat_level < 80) {
+		if (PlayerData.stat_level < Common.Utils.MAXIMUM_LEVEL) {
 
 			while (totalXP > 0) {
 				PlayerData.stat_xp += totalXP;
@@ -221,7 +221,7 @@ public class ResultScreen : MonoBehaviour
 
 					isLevelUp = true;
 
-					if (PlayerData.stat_level >= 80) {
+					if (PlayerData.stat_level >= Common.Utils.MAXIMUM_LEVEL) {
 						totalXP = 0;
 					}
 				} else {
@@ -282,7 +282,7 @@ public class ResultScreen : MonoBehaviour
 		
 		PlayerData.stat_maxxp = Common.Utils.GetMaximumXPForLevel (PlayerData.stat_level);
 		
-		if (PlayerData.stat_level < 80) {
+		if (PlayerData.stat_level < Common.Utils.MAXIMUM_LEVEL) {
 			while (totalXP > 0) {
 				PlayerData.stat_xp += totalXP;
 
@@ -297,7 +297,7 @@ public class ResultScreen : MonoBehaviour
 
 					isLevelUp = true;
 
-					if (PlayerData.stat_level >= 80) {
+					if (PlayerData.stat_level >= Common.Utils.MAXIMUM_LEVEL) {
 						totalXP = 0;
 					}
 				} else {
