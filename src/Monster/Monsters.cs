@@ -125,18 +125,18 @@ namespace Monster
         {
           timerPulled -= Time.deltaTime;
 
-          Vector3 ppp = transform.position;
+          Vector3 pos = transform.position;
           float movevalue = pullFar * Time.deltaTime;
 
           if (tag == "Enemy")
-            ppp.x -= movevalue * -1;
+            pos.x -= movevalue * -1;
           else
-            ppp.x -= movevalue;
+            pos.x -= movevalue;
 
-          if (ppp.x > batasUjungTarik)
-            ppp.x = batasUjungTarik;
+          if (pos.x > batasUjungTarik)
+            pos.x = batasUjungTarik;
 
-          transform.position = ppp;
+          transform.position = pos;
         }
 
       }
@@ -269,25 +269,25 @@ namespace Monster
         return null;
 
       GameObject enTemp = null;
-      float longerRanges = Mathf.Infinity;
-      foreach (GameObject eene in arrEnemy)
+      float closestDistance = Mathf.Infinity;
+      foreach (GameObject enemy in arrEnemy)
       {
         float myPosX = this.transform.position.x;
-        float enemyPosX = eene.transform.position.x;
+        float enemyPosX = enemy.transform.position.x;
         float distanceX = Mathf.Abs(myPosX - enemyPosX);
 
         bool isDead = false;
-        isDead = eene.GetComponent<Monsters>().isDead;
+        isDead = enemy.GetComponent<Monsters>().isDead;
 
-        float time = eene.GetComponent<Monsters>().timerPulled;
+        float time = enemy.GetComponent<Monsters>().timerPulled;
 
         if (isDead || time > 0)
           continue;
 
-        if (distanceX < longerRanges)
+        if (distanceX < closestDistance)
         {
-          enTemp = eene;
-          longerRanges = distanceX;
+          enTemp = enemy;
+          closestDistance = distanceX;
         }
       }
       return enTemp;
@@ -615,23 +615,23 @@ namespace Monster
       float fRange = 0.2F + range * 0.6F;
 
 
-      foreach (GameObject eene in arrEnemy)
+      foreach (GameObject enemy in arrEnemy)
       {
         float myPosX = this.transform.position.x;
-        float enemyPosX = eene.transform.position.x;
+        float enemyPosX = enemy.transform.position.x;
         float distanceX = Mathf.Abs(myPosX - enemyPosX);
 
         bool isDead = false;
-        isDead = eene.GetComponent<Monsters>().isDead;
+        isDead = enemy.GetComponent<Monsters>().isDead;
 
-        float time = eene.GetComponent<Monsters>().timerPulled;
+        float time = enemy.GetComponent<Monsters>().timerPulled;
 
         if (isDead || time > 0)
           continue;
 
         if (distanceX < fRange)
         {
-          tempAlt.Add(eene);
+          tempAlt.Add(enemy);
         }
       }
 
@@ -772,8 +772,8 @@ namespace Monster
       }
       else
       {
-        int procL = poolB.Count;
-        for (int i = 0; i < procL; i++)
+        int poolCount = poolB.Count;
+        for (int i = 0; i < poolCount; i++)
         {
           GameObject addNew = (GameObject)poolB[i];
           if (addNew.activeSelf == false)
@@ -787,7 +787,7 @@ namespace Monster
           }
           else
           {
-            if (i + 1 == procL)
+            if (i + 1 == poolCount)
             {
               GameObject newBullet = (GameObject)Instantiate(bulletObj, transform.position, Quaternion.identity);
               newBullet.GetComponent<BulletMonster>().typeMonster = this.type;
