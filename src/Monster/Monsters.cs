@@ -732,11 +732,11 @@ namespace Monster
       }
       else
       {
-        int coinIndex = UnityEngine.Random.Range(5, 10);
+        int coinCount = UnityEngine.Random.Range(5, 10);
 
-        StageData.goldCollect += coinIndex;
+        StageData.goldCollect += coinCount;
 
-        callCoin(coinIndex);
+        callCoin(coinCount);
 
         if (BattleScreen.Instance != null)
           BattleScreen.Instance.PlayGetCoin();
