@@ -328,8 +328,7 @@ namespace Monster
         dm = Mathf.RoundToInt(dm * extraMultiplier);
         int color = extraMultiplier > 1 ? COLOR_ORANGE : extraMultiplier < 1 ? COLOR_BLUE : COLOR_RED;
 
-        int typeBG = Utils.GetStageEntry().typeBG;
-        if (typeBG == 3 && type >= 16) // Required for dede stage
+        if (Utils.GetStageEntry().typeBG == 3 && type >= 16) // Required for dede stage
           dm = Mathf.RoundToInt(1.25f * dm);
 
         if (bulletObj == null)
@@ -362,8 +361,7 @@ namespace Monster
         dm = Mathf.RoundToInt(dm * extraMultiplier);
         int color = extraMultiplier > 1 ? COLOR_ORANGE : extraMultiplier < 1 ? COLOR_BLUE : COLOR_RED;
 
-        int typeBG = Utils.GetStageEntry().typeBG;
-        if (typeBG == 3 && type >= 16) // Required for dede stage
+        if (Utils.GetStageEntry().typeBG == 3 && type >= 16) // Required for dede stage
           dm = Mathf.RoundToInt(1.25f * dm);
 
         if (bulletObj == null)
@@ -572,8 +570,7 @@ namespace Monster
         dm = Mathf.RoundToInt(dm * extraMultiplier);
         int color = extraMultiplier > 1 ? COLOR_ORANGE : extraMultiplier < 1 ? COLOR_BLUE : COLOR_RED;
 
-        int typeBG = Utils.GetStageEntry().typeBG;
-        if (typeBG == 3 && type >= 16) // Required for dede stage
+        if (Utils.GetStageEntry().typeBG == 3 && type >= 16) // Required for dede stage
           dm = Mathf.RoundToInt(1.25f * dm);
 
         item.GetComponent<Monsters>().getHit(dm, color, gameObject.tag);
@@ -657,8 +654,7 @@ namespace Monster
 
         if (tag == "Enemy" && !rewardOut)
         {
-          int rewardNumber = UnityEngine.Random.Range(0, 10);
-          getReward(rewardNumber);
+          getReward(UnityEngine.Random.Range(0, 10));
           rewardOut = true;
         }
 
