@@ -6,7 +6,7 @@ public class CoinOut : MonoBehaviour {
     public float rot, endingY;
     
 	void Start () {
-        rot = rot * 0.017453292f;
+        rot = rot * Mathf.Deg2Rad;
         veloX = Mathf.Cos(rot) * 3f;
         veloY = Mathf.Sin(rot) * 3f;
 	}
