@@ -25,8 +25,7 @@ public class HPbar : MonoBehaviour {
             HPNow = 0;
         }
 
-        float tempHP = ((float)HPNow / (float)HPPure);
-        tempScale.x = tempHP;
+        tempScale.x = (float)HPNow / HPPure;
         HPBarSprite.transform.localScale = tempScale;
     }
 }
