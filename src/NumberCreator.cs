@@ -66,9 +66,7 @@ public class NumberCreator : MonoBehaviour {
 		
 		char[] cNumber = sNumber.ToCharArray();
 		
-		float tempF = (((float)length-1f)/2f*(-1f*distNumber));
-		
-		Vector3 tempPos = new Vector3(tempF,0,0);
+		Vector3 tempPos = new Vector3((length-1f)/2f*(-1f*distNumber),0,0);
 		
 		for(int i=0; i < length; i++)
 		{
