@@ -61,7 +61,7 @@ public class MonsterToPuzzle : MonoBehaviour
                     GameObject tempBtn = GameObject.Find("block_" + col + "_" + row);
                     int statBlock = tempBtn.GetComponent<PuzzleBtn>().statusBlock;
                     int cId = App.GetInstance().puzzle.arrayGame[col, row];
-                    if (statBlock != 1 && cId != 17 && cId != 18 && cId != 8 && cId != 7 && cId != 19)
+                    if (statBlock != MainBoard.FROZEN && cId != MainBoard.GEM && cId != 18 && cId != MainBoard.PUMPKIN && cId != MainBoard.ITEM && cId != 19)
                     {
                         App.GetInstance().puzzle.CreateBlockStatus((int)target2Change.x, (int)target2Change.y, stats);
                     }
@@ -98,7 +98,7 @@ public class MonsterToPuzzle : MonoBehaviour
                     GameObject tempBtn = GameObject.Find("block_" + col + "_" + row);
                     int statBlock = tempBtn.GetComponent<PuzzleBtn>().statusBlock;
 
-                    if (statBlock != 1)
+                    if (statBlock != MainBoard.FROZEN)
                     {
                         App.GetInstance().puzzle.CreateBlockStatus((int)target2Change.x, (int)target2Change.y, stats);
                     }
