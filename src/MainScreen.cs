@@ -315,8 +315,8 @@ public class MainScreen : MonoBehaviour
         {
             pos = StageData.currentMaxLevel;
         }
-        float ffffValue = fires[pos - 1].transform.localPosition.y;
-        float curV = -5927f + ffffValue;
+        float stageMarkerY = fires[pos - 1].transform.localPosition.y;
+        float curV = -5927f + stageMarkerY;
 
         if (curV < -5543f)
         {
@@ -335,8 +335,8 @@ public class MainScreen : MonoBehaviour
         }
         if (maxPos < 1) maxPos = 1;
 
-        float ffffValue = fires[maxPos - 1].transform.localPosition.y;
-        float curV = -5927f + ffffValue;
+        float stageMarkerY = fires[maxPos - 1].transform.localPosition.y;
+        float curV = -5927f + stageMarkerY;
 
         if (curV < -5543f)
         {
