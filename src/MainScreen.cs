@@ -1006,8 +1006,7 @@ public class MainScreen : MonoBehaviour
         status = CHOOSE_MISSION;
         AddNavigation(CHOOSE_MISSION);
 
-        int stageNo = noButton;
-        StageData.currentChosenLevel = stageNo;
+        StageData.currentChosenLevel = noButton;
         StageData.statusStageType = StageData.NORMAL_STAGE;
 
         ShowMissionWindow();
@@ -1022,8 +1021,7 @@ public class MainScreen : MonoBehaviour
         status = CHOOSE_MISSION;
         AddNavigation(CHOOSE_MISSION);
 
-        int stageNo = noButton;
-        StageData.currentChosenLevel = stageNo;
+        StageData.currentChosenLevel = noButton;
         StageData.statusStageType = StageData.HALLOWEEN_EVENT_STAGE;
 
         ShowMissionWindow();
