@@ -257,7 +257,7 @@ public class MainScreen : MonoBehaviour
         if (totalStoreNumber <= 0)
         {
             //Kasih-In Message Hint untuk kasih gem ke players, yg belum pernah ada belanja-in
-            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(19);
+            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(Common.Utils.MESSAGE_BUY_MORE_GEM);
             GotoMessageMore();
         }
     }
@@ -276,19 +276,19 @@ public class MainScreen : MonoBehaviour
         if (totalUserGemTransaction == 0)
         {
             //Kasih-In Message Hint untuk beli Promo Gem untuk yg belom pernah belanja-in
-            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(16);
+            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(Common.Utils.MESSAGE_FIRST_BUYER);
             GotoMessageMore();
         }
         else if (totalUserGemTransaction == 5)
         {
             //Kasih-In Message Hint untuk beli Promo Gem untuk Player-Level rendah
-            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(17);
+            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(Common.Utils.MESSAGE_FIFTH_BUYER);
             GotoMessageMore();
         }
         else if (totalUserGemTransaction == 10)
         {
             //Kasih-In Message Hint untuk beli Promo Gem untuk Player-Level Lumayan
-            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(18);
+            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(Common.Utils.MESSAGE_TENTH_BUYER);
             GotoMessageMore();
         }
     }
@@ -903,7 +903,7 @@ public class MainScreen : MonoBehaviour
     {
         GAMESTATE = STATE_RUNNING;
         CloseLoading();
-        popupMessage.GetComponent<MessagePopup>().SetComment(11);
+        popupMessage.GetComponent<MessagePopup>().SetComment(Common.Utils.MESSAGE_TRANS_FAIL);
     }
 
     protected void CheckLongLoading()
@@ -923,7 +923,7 @@ public class MainScreen : MonoBehaviour
     {
         GAMESTATE = STATE_RUNNING;
         CloseLoading();
-        popupMessage.GetComponent<MessagePopup>().SetComment(6);
+        popupMessage.GetComponent<MessagePopup>().SetComment(Common.Utils.MESSAGE_NO_CONN);
     }
 
     protected void RefreshUserLifes()
@@ -1513,7 +1513,7 @@ public class MainScreen : MonoBehaviour
             ShowPVPPopup();
         } else
         {
-            ShowMessage(12);
+            ShowMessage(Common.Utils.MESSAGE_PVP_FEATURE_LOCK);
         }
     }
 
@@ -1741,12 +1741,12 @@ public class MainScreen : MonoBehaviour
 
         if (totalStoreNumber > 0)
         {
-            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(21);
+            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(Common.Utils.MESSAGE_SHOP_MONSTER);
             GotoMessageMore();
         }
         else if (totalNew > 0)
         {
-            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(20);
+            popupMessageMore.GetComponent<MoreThingPopup>().SetComment(Common.Utils.MESSAGE_UPDATE_TEAM);
             GotoMessageMore();
         }
         else
@@ -1946,7 +1946,7 @@ public class MainScreen : MonoBehaviour
         {
             
             GotoMessageMore();
-            MoreThingPopup.Instance.SetComment(3);
+            MoreThingPopup.Instance.SetComment(Common.Utils.MESSAGE_MORE_MANA);
         }
     }
 
@@ -2376,7 +2376,7 @@ public class MainScreen : MonoBehaviour
     {
         if (ShamanServiceConnector.Instance == null || Common.App.GetInstance().isOffline)
         {
-            Instance.ShowMessage(22);
+            Instance.ShowMessage(Common.Utils.MESSAGE_MUST_BE_ONLINE);
         }
         else
         {
