@@ -929,9 +929,9 @@ public class MainScreen : MonoBehaviour
     protected void RefreshUserLifes()
     {
         int total = PlayerData.GetTotalLife();
-        if (total >= 5)
+        if (total >= PlayerData.MAX_LIFE)
         {
-            lifeText.text = (total - 5).ToString();
+            lifeText.text = (total - PlayerData.MAX_LIFE).ToString();
         }
         else
         {
@@ -939,7 +939,7 @@ public class MainScreen : MonoBehaviour
             lifeText.text = ts.Minutes + ":" + ts.Seconds;
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < PlayerData.MAX_LIFE; i++)
         {
             lifes[i].SetActive(i < total);
         }
