@@ -203,7 +203,7 @@ namespace Common
             level--;
             if (level < 0) level = 0;
             if (level >= maxXP.Length) return 0.0f;
-            return (float)maxXP[level];
+            return maxXP[level];
         }
 
         public static int GetStarNumberOfMonster(int monsterCode)
@@ -211,7 +211,7 @@ namespace Common
             string monsterName = Dictionary.MonsterDict.MonsterName[monsterCode];
             GameObject obj = CacheObject.Instance.GetResourcesLoad("Monsters/" + monsterName);
             Monster.Monsters monster = obj.GetComponent<Monster.Monsters>();
-            int result = (int)monster.star;
+            int result = monster.star;
 
             return result;
         }
@@ -221,7 +221,7 @@ namespace Common
             level--;
             if (level < 0) level = 0;
             if (level >= priceUpgrade.Length) return 0;
-            return (int)priceUpgrade[level];
+            return priceUpgrade[level];
         }
 
         public static string GetFieldStatusText(int type)
