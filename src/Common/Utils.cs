@@ -211,9 +211,7 @@ namespace Common
             string monsterName = Dictionary.MonsterDict.MonsterName[monsterCode];
             GameObject obj = CacheObject.Instance.GetResourcesLoad("Monsters/" + monsterName);
             Monster.Monsters monster = obj.GetComponent<Monster.Monsters>();
-            int result = monster.star;
-
-            return result;
+            return monster.star;
         }
 
         public static int GetPriceForUpgrade(int level)
@@ -261,20 +259,18 @@ namespace Common
 
         public static void SendAnalyticView(string name)
         {
-            string cat = name;
             Dictionary<string, object> eventData = new Dictionary<string, object>();
             eventData.Add("view", 1);
-            Analytics.CustomEvent(cat, eventData);
+            Analytics.CustomEvent(name, eventData);
         }
 
         public static void SendAnalyticEvent(string categ, string act, string label, long val)
         {
-            string cat = categ;
             Dictionary<string, object> eventData = new Dictionary<string, object>();
             eventData.Add("act", act);
             eventData.Add("label", label);
             eventData.Add("val", val);
-            Analytics.CustomEvent(cat, eventData);
+            Analytics.CustomEvent(categ, eventData);
         }
 
 		public static void SendAnalyticTransaction(string productId, decimal price, string currency, string receipt="MANAGED", string signature="SS")
@@ -404,14 +400,12 @@ namespace Common
         {
             if (inputStr == "[]")
             {
-                string[] result0 = new string[0];
-                return result0;
+                return new string[0];
             }
             string _str = inputStr;
             _str = _str.Substring(1);
             _str = _str.Remove(_str.Length-1);
-            string[] result = _str.Split(',');
-            return result;
+            return _str.Split(',');
         }
 
         public static RenleLia.SaveDataInput NewSaveDataInput(RenleLia.UserDataInput iUser)
