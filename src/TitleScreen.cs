@@ -153,7 +153,7 @@ public class TitleScreen : MonoBehaviour {
 		UnInitWebServiceConnection();
 		InitWebServiceConnection();
 
-		messagePopup.GetComponent<MessagePopup>().SetComment(6);
+		messagePopup.GetComponent<MessagePopup>().SetComment(Utils.MESSAGE_NO_CONN);
 
 		ResetTitleScreenLooks();
 
@@ -166,7 +166,7 @@ public class TitleScreen : MonoBehaviour {
 
 		HideLoading();
 
-		messagePopup.GetComponent<MessagePopup>().SetComment(9);
+		messagePopup.GetComponent<MessagePopup>().SetComment(Utils.MESSAGE_USERNAME_USED);
 
 		loginPopup.GetComponent<LoginPopup>().Show(true);
 
@@ -426,19 +426,19 @@ public class TitleScreen : MonoBehaviour {
 
 	public void ShowMessageUserEmptyScreen()
 	{
-		messagePopup.GetComponent<MessagePopup>().SetComment(24);
+		messagePopup.GetComponent<MessagePopup>().SetComment(Utils.MESSAGE_USERNAME_EMPTY);
 	}
 
 	public void ShowMessageCodeIsUsedScreen()
 	{
 		HideLoading();
-		messagePopup.GetComponent<MessagePopup>().SetComment(26);
+		messagePopup.GetComponent<MessagePopup>().SetComment(Utils.MESSAGE_CODE_IS_USED);
 	}
 
 	public void ShowMessageCodeNotFoundScreen()
 	{
 		HideLoading();
-		messagePopup.GetComponent<MessagePopup>().SetComment(25);
+		messagePopup.GetComponent<MessagePopup>().SetComment(Utils.MESSAGE_CODE_NOT_FOUND);
 	}
 
 	#endregion
@@ -641,7 +641,7 @@ public class TitleScreen : MonoBehaviour {
 
 		if(ShamanServiceConnector.Instance == null || App.GetInstance().isOffline)
 		{
-			messagePopup.GetComponent<MessagePopup>().SetComment(22);
+			messagePopup.GetComponent<MessagePopup>().SetComment(Utils.MESSAGE_MUST_BE_ONLINE);
 		}else
 		{
 			ShowLoading();
