@@ -139,7 +139,7 @@ public class TitleScreen : MonoBehaviour {
 		if(timer>=0f)
 		{
 			timer+=Time.deltaTime;
-			if(timer>=20f)
+			if(timer>=Utils.LONG_TO_WAIT)
 			{
 				timer = -1f;
 				GAMESTATE = STATE_DISCONNECT;
