@@ -64,16 +64,13 @@ public class LoadCacheResourcesScreen : MonoBehaviour
 			return;
 		}
 
-		float percent = CacheObject.Instance.GetTotalLoadPercentage();
-
-		fillBar.fillAmount = percent;
+		fillBar.fillAmount = CacheObject.Instance.GetTotalLoadPercentage();
 
 		bool finishedLoad = CacheObject.Instance.CheckLoader();
 
 		if (finishedLoad) {
 			isFilling = false;
-			string scene = Common.App.GetInstance().nextSceneAfterLoading;
-			SceneManager.LoadScene(scene);
+			SceneManager.LoadScene(Common.App.GetInstance().nextSceneAfterLoading);
 		}
 	}
 
@@ -100,9 +97,7 @@ public class LoadCacheResourcesScreen : MonoBehaviour
             tempRand = tempIdArray.Length - 1;
         }
 
-        int tempId = tempIdArray[tempRand];
-
-        PopupMonsterStatusScreen.GetComponent<PopupMonsterStatusOnly>().SetMonster(tempId);
+        PopupMonsterStatusScreen.GetComponent<PopupMonsterStatusOnly>().SetMonster(tempIdArray[tempRand]);
         PopupMonsterStatusScreen.GetComponent<PopupMonsterStatusOnly>().Show(true);
     }
 }
