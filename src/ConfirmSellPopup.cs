@@ -11,7 +11,7 @@ public class ConfirmSellPopup : PopupScreen {
 	}
 	
 	public void sellButtonListener() {
-		int tit = PlayerData.curPriceForFuseOrSell;
+		int price = PlayerData.curPriceForFuseOrSell;
 		
 		PlayerData.ReceiveMoney(PlayerData.curPriceForFuseOrSell);
 		PlayerData.RemoveMonsterFromInventory(PlayerData.curChosenMonsterIndex);
@@ -19,7 +19,7 @@ public class ConfirmSellPopup : PopupScreen {
 		PlayerData.RearrangeInventory();
 		
 		MainScreen.Instance.GoToMessageReward();
-		RewardPopup.Instance.SetComment("You got "+ tit +" golds", 30);
+		RewardPopup.Instance.SetComment("You got "+ price +" golds", 30);
 		
 		closeButtonListener();
 	}
