@@ -8,13 +8,13 @@ public class PanelMonster : MonoBehaviour {
 	public GameObject[] starsMonster;
 	
 	public void EditNL (int indexMonster) {
-		int indexInBack = PlayerData.playerTeam[indexMonster];
-		int indexInback = PlayerData.indexMonsterInUse[indexMonster];
+		int monsterType = PlayerData.playerTeam[indexMonster];
+		int inventoryIndex = PlayerData.indexMonsterInUse[indexMonster];
 		
-		nameMonster.text = Dictionary.MonsterDict.MonsterName[indexInBack];
+		nameMonster.text = Dictionary.MonsterDict.MonsterName[monsterType];
 		
-		int tStar = Common.Utils.GetStarNumberOfMonster(indexInBack);
-		int tLevel = PlayerData.lv_inventory[indexInback];
+		int tStar = Common.Utils.GetStarNumberOfMonster(monsterType);
+		int tLevel = PlayerData.lv_inventory[inventoryIndex];
 		
 		levelMonster.text = ""+tLevel;
 		
@@ -29,14 +29,14 @@ public class PanelMonster : MonoBehaviour {
 	}
 	
 	public void EditNLForFusion (int indexMonster) {
-		int indexInBack = PlayerData.indexMonsterInFusion[indexMonster];
-		int indexInback = PlayerData.inventory[indexInBack];
-		string nameOfM = Dictionary.MonsterDict.MonsterName[indexInback];
-		GameObject TM = (GameObject) CacheObject.Instance.GetResourcesLoad("Monsters/"+nameOfM);
-		nameMonster.text = Dictionary.MonsterDict.MonsterName[indexInback];
+		int inventoryIndex = PlayerData.indexMonsterInFusion[indexMonster];
+		int monsterType = PlayerData.inventory[inventoryIndex];
+		string nameOfM = Dictionary.MonsterDict.MonsterName[monsterType];
+		GameObject monsterPrefab = (GameObject) CacheObject.Instance.GetResourcesLoad("Monsters/"+nameOfM);
+		nameMonster.text = Dictionary.MonsterDict.MonsterName[monsterType];
 		
-		int tStar = TM.GetComponent<Monster.Monsters>().star;
-		int tLevel = PlayerData.lv_inventory[indexInBack];
+		int tStar = monsterPrefab.GetComponent<Monster.Monsters>().star;
+		int tLevel = PlayerData.lv_inventory[inventoryIndex];
 		
 		levelMonster.text = ""+tLevel;
 		
