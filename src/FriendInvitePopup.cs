@@ -19,7 +19,7 @@ public class FriendInvitePopup : PopupScreen {
 			int mIndex = rs.monsterUseType[0];
 			if (mIndex >= 0) {
 				string nameM = Dictionary.MonsterDict.MonsterName[mIndex];
-				GameObject monsterFaceObject = (GameObject) CacheObject.Instance.GetResourcesLoad("Faces/Face-"+nameM);
+				GameObject monsterFaceObject = CacheObject.Instance.GetResourcesLoad("Faces/Face-"+nameM);
 				friendFace.sprite = monsterFaceObject.GetComponent<SpriteRenderer>().sprite;
 			}
 			

@@ -32,7 +32,7 @@ public class PanelMonster : MonoBehaviour {
 		int inventoryIndex = PlayerData.indexMonsterInFusion[indexMonster];
 		int monsterType = PlayerData.inventory[inventoryIndex];
 		string nameOfM = Dictionary.MonsterDict.MonsterName[monsterType];
-		GameObject monsterPrefab = (GameObject) CacheObject.Instance.GetResourcesLoad("Monsters/"+nameOfM);
+		GameObject monsterPrefab = CacheObject.Instance.GetResourcesLoad("Monsters/"+nameOfM);
 		nameMonster.text = Dictionary.MonsterDict.MonsterName[monsterType];
 		
 		int tStar = monsterPrefab.GetComponent<Monster.Monsters>().star;
