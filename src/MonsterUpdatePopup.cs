@@ -147,11 +147,11 @@ public class MonsterUpdatePopup : MonsterStatusPopup {
 				continue;
 			}
 
-			int tempMonsterIndex = PlayerData.inventory [monsterIndex];
+			int tempMonsterType = PlayerData.inventory [monsterIndex];
 			int tempMonsterLevel = PlayerData.lv_inventory [monsterIndex];
-			int tempMonsterStar = Common.Utils.GetStarNumberOfMonster(tempMonsterIndex);
+			int tempMonsterStar = Common.Utils.GetStarNumberOfMonster(tempMonsterType);
 
-			if (tempMonsterIndex == thisMonster) {
+			if (tempMonsterType == thisMonster) {
 				totalSimilarFusion++;
 			}
 
