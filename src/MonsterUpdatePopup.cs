@@ -114,8 +114,7 @@ public class MonsterUpdatePopup : MonsterStatusPopup {
 		HPAbility.text = curMonsterObject.HP.ToString ();
 		levelMonsster.text = tempLevel.ToString();
 		xpMonsster.text = Mathf.RoundToInt (tempXP) + "/" + tempMaximumXP;
-		float fillBar = tempXP / tempMaximumXP;
-		Bar.fillAmount = fillBar;
+		Bar.fillAmount = tempXP / tempMaximumXP;
 	}
 
 	void Update() {
