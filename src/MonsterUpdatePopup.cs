@@ -89,7 +89,7 @@ public class MonsterUpdatePopup : MonsterStatusPopup {
 		if (timer >= 1.0f) {
 			if (tempXP == tempMaximumXP) {
 				tempLevel++;
-				if (tempLevel >= 80) {
+				if (tempLevel >= Common.Utils.MAXIMUM_LEVEL) {
 					fillXP = 0;
 				}
 				SFXObject.Instance.PlaySoundFX (levelupSFX);
@@ -271,7 +271,7 @@ public class MonsterUpdatePopup : MonsterStatusPopup {
 			if (restxp <= remainingfusionxp) {
 				remainingfusionxp -= restxp;
 				tempMonsterLevel++;
-				if (tempMonsterLevel >= 80) {
+				if (tempMonsterLevel >= Common.Utils.MAXIMUM_LEVEL) {
 					remainingfusionxp = 0;
 				}
 				tempMonsterXP = 0;
