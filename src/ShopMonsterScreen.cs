@@ -67,10 +67,10 @@ public class ShopMonsterScreen : MenuScreen
 			return;
 		}
 		
-		priceNormalMonster.text = 350.ToString ();
-		priceSilverMonster.text = 5.ToString ();
-		priceGoldenMonster.text = 10.ToString ();
-		pricePremiumMonster.text = 25.ToString ();
+		priceNormalMonster.text = Utils.PRICE_NORMAL.ToString ();
+		priceSilverMonster.text = Utils.PRICE_SILVER.ToString ();
+		priceGoldenMonster.text = Utils.PRICE_GOLDEN.ToString ();
+		pricePremiumMonster.text = Utils.PRICE_PREMIUM.ToString ();
 
 		textTotalPumpkin.text = "You Have: "+PlayerData.totalPumpkin;
 		RefreshFreeSummonTexts ();
@@ -129,19 +129,19 @@ public class ShopMonsterScreen : MenuScreen
 				PlayerData.lastSummon = DateTime.Now;
 				return;
 			}
-			PlayerData.curPriceForFuseOrSell = 350;
+			PlayerData.curPriceForFuseOrSell = Utils.PRICE_NORMAL;
 			break;
 			
 		case 2:
-			PlayerData.curPriceForFuseOrSell = 5;
+			PlayerData.curPriceForFuseOrSell = Utils.PRICE_SILVER;
 			break;
 			
 		case 3:
-			PlayerData.curPriceForFuseOrSell = 10;
+			PlayerData.curPriceForFuseOrSell = Utils.PRICE_GOLDEN;
 			break;
 			
 		case 4:
-			PlayerData.curPriceForFuseOrSell = 25;
+			PlayerData.curPriceForFuseOrSell = Utils.PRICE_PREMIUM;
 			break;
 			
 		case 5:
@@ -153,7 +153,7 @@ public class ShopMonsterScreen : MenuScreen
 			break;
 
 		case 7:
-			PlayerData.curPriceForFuseOrSell = 10;
+			PlayerData.curPriceForFuseOrSell = Utils.PRICE_HALLOWEEN;
 			break;
 		}
 		MainScreen.Instance.GoToConfirmPay ();
