@@ -77,12 +77,12 @@ public class CharacterUpgradeScreen : MenuScreen
         vineUpgradePrice.text = Common.Utils.MoneyString(priceVine);
         healUpgradePrice.text = Common.Utils.MoneyString(priceHeal);
         blackholeUpgradePrice.text = Common.Utils.MoneyString(priceBlackhole);
-        fireMax.SetActive(lvFire >= 5);
-        blizzardMax.SetActive(lvBlizzard >= 5);
-        vineMax.SetActive(lvVine >= 5);
-        thunderMax.SetActive(lvThunder >= 5);
-        healMax.SetActive(lvHeal >= 5);
-        blackholeMax.SetActive(lvBlackhole >= 5);
+        fireMax.SetActive(lvFire >= PlayerData.MAX_SPELL_LEVEL);
+        blizzardMax.SetActive(lvBlizzard >= PlayerData.MAX_SPELL_LEVEL);
+        vineMax.SetActive(lvVine >= PlayerData.MAX_SPELL_LEVEL);
+        thunderMax.SetActive(lvThunder >= PlayerData.MAX_SPELL_LEVEL);
+        healMax.SetActive(lvHeal >= PlayerData.MAX_SPELL_LEVEL);
+        blackholeMax.SetActive(lvBlackhole >= PlayerData.MAX_SPELL_LEVEL);
 
         fireLevelText.text = "Meteor Level " + lvFire;
         blizzardLevelText.text = "Blizzard Level " + lvBlizzard;
