@@ -35,8 +35,6 @@ public class ConfirmFusePopup : PopupScreen {
 	}
 	public void CancelButtonSetInterect(bool activate)
 	{
-		Transform trn1 = transform.GetChild(1);
-		Transform cBtn = trn1.GetChild(4);
-		cBtn.GetComponent<Button>().interactable = activate;
+		transform.GetChild(1).GetChild(4).GetComponent<Button>().interactable = activate;
 	}
 }
