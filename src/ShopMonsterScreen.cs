@@ -190,10 +190,7 @@ public class ShopMonsterScreen : MenuScreen
 
 	public void setBackBtnoff()
 	{
-		Transform child = transform.GetChild (1);
-		Transform childchild = child.GetChild (0);
-		GameObject bacckbtnoff = childchild.gameObject;
-		bacckbtnoff.GetComponent<Button> ().interactable = false;
+		transform.GetChild (1).GetChild (0).gameObject.GetComponent<Button> ().interactable = false;
 	}
 
 }
