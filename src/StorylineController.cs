@@ -105,9 +105,7 @@ public class StorylineController : MonoBehaviour {
 
 	protected void ProgressStoryLine(){
 
-		string tmpStr = lines[curLine];
-
-		string[] parts = tmpStr.Split('~');
+		string[] parts = lines[curLine].Split('~');
 		switch (parts [0]) {
 		case "LS":	
 			LeftSideShow ();
