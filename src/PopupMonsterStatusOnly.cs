@@ -56,9 +56,7 @@ public class PopupMonsterStatusOnly : MonsterStatusPopup {
     
     protected override void changeEXPMonster() {
         levelMonsster.text = "1";
-        float ReqExp = Common.Utils.GetMaximumXPForLevel(1);
-        xpMonsster.text = "0/" + ReqExp;
-        float fill = 0.0f;
-        Bar.fillAmount = fill;
+        xpMonsster.text = "0/" + Common.Utils.GetMaximumXPForLevel(1);
+        Bar.fillAmount = 0.0f;
     }
 }
