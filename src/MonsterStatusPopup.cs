@@ -103,7 +103,7 @@ public class MonsterStatusPopup : PopupScreen {
 		int thisMonsterLevel = PlayerData.lv_inventory [indexMonster];
 
 		if (FuseButton != null) {
-			FuseButton.interactable = thisMonsterLevel < 80;
+			FuseButton.interactable = thisMonsterLevel < Common.Utils.MAXIMUM_LEVEL;
 		}
 		numberShow = thisMonster;
 
@@ -180,7 +180,7 @@ public class MonsterStatusPopup : PopupScreen {
 	protected virtual void changeEXPMonster(){
 		int lv = PlayerData.lv_inventory[indexMonster];
 		levelMonsster.text = lv.ToString();
-		if (lv >= 80) {
+		if (lv >= Common.Utils.MAXIMUM_LEVEL) {
 			Bar.fillAmount = 1f;
 			xpMonsster.text = "MAXED";
 		} else {

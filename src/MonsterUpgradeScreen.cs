@@ -223,9 +223,9 @@ public class MonsterUpgradeScreen : MenuScreen {
 			objDisplay.transform.SetParent( parentDisplay.transform );
 			objDisplay.GetComponent<ButtonPickupMonster>().numberIndexMonster = i;
 			objDisplay.GetComponent<ButtonPickupMonster>().functionNumber = 1;
-			objDisplay.GetComponent<ButtonPickupMonster>().isEnabled = lv < 80;
+			objDisplay.GetComponent<ButtonPickupMonster>().isEnabled = lv < Common.Utils.MAXIMUM_LEVEL;
 			objDisplay.GetComponent<ButtonPickupMonster>().RefreshAll();
-			objDisplay.GetComponent<Button>().interactable = lv < 80;
+			objDisplay.GetComponent<Button>().interactable = lv < Common.Utils.MAXIMUM_LEVEL;
 			objDisplay.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
 			Vector2 posDisplay = new Vector2( (LEFTMOST_DISPLAY + posX*DISTANCEX_DISPLAY),  (UPMOST_DISPLAY + posY*DISTANCEY_DISPLAY)	);
 			objDisplay.GetComponent<RectTransform>().anchoredPosition = posDisplay;
