@@ -61,17 +61,17 @@ public class MonsterStatusPopup : PopupScreen {
 
 	public void unselectButtonListener() {
         SFXObject.Instance.PlaySoundButton();
-		int count = PlayerData.GetPlayerHasMonsterInTeam (indexMonster);
-		PlayerData.RemoveMonsterFromTeam (count);
+		int slot = PlayerData.GetPlayerHasMonsterInTeam (indexMonster);
+		PlayerData.RemoveMonsterFromTeam (slot);
 
 		closeButtonListener ();
 	}
 
 	public void sellButtonListener(){	
         SFXObject.Instance.PlaySoundButton();
-		int tempMonsterIndex = PlayerData.inventory [indexMonster];
+		int tempMonsterType = PlayerData.inventory [indexMonster];
 		int tempMonsterLevel = PlayerData.lv_inventory [indexMonster];
-		int tempMonsterStar = Common.Utils.GetStarNumberOfMonster(tempMonsterIndex);
+		int tempMonsterStar = Common.Utils.GetStarNumberOfMonster(tempMonsterType);
 
 		int totalPrice = ((tempMonsterStar) * 50) + (tempMonsterLevel * 2);
 
