@@ -186,8 +186,7 @@ public class MonsterStatusPopup : PopupScreen {
 		} else {
 			float maxXp = Common.Utils.GetMaximumXPForLevel (lv);
 			xpMonsster.text = PlayerData.xp_inventory [indexMonster] + "/" + maxXp;
-			float fillBar = PlayerData.xp_inventory[indexMonster] / maxXp;
-			Bar.fillAmount = fillBar;
+			Bar.fillAmount = PlayerData.xp_inventory[indexMonster] / maxXp;
 		}
 	}
 
