@@ -84,8 +84,7 @@ public class NewSummonPopup : MonsterStatusPopup {
         levelMonsster.text = "1";
         float ReqExp = Common.Utils.GetMaximumXPForLevel(1);
         xpMonsster.text = "0/" + ReqExp;
-        float fill = 0.0f;
-        Bar.fillAmount = fill;
+        Bar.fillAmount = 0.0f;
     }
 
     void AnimateLighting() {
