@@ -239,12 +239,10 @@ public class MonsterUpgradeScreen : MenuScreen {
 			}
 		}
 
-		Vector2 temp1 = new Vector2(0f,0f);
-		parentDisplay.GetComponent<RectTransform>().offsetMax = temp1;		
+		parentDisplay.GetComponent<RectTransform>().offsetMax = new Vector2(0f,0f);		
 		float min = TOP_VALUE + (posY+1)*HEIGHT_VALUE;
 		if (min > 0) min = 0;
-		Vector2 temp = new Vector2(0f,min);
-		parentDisplay.GetComponent<RectTransform>().offsetMin = temp;
+		parentDisplay.GetComponent<RectTransform>().offsetMin = new Vector2(0f,min);
 
 		MainScreen.Instance.CloseLoading();
 		if ( isFusioning ){
