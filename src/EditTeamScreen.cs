@@ -183,9 +183,6 @@ public class EditTeamScreen : MenuScreen {
     }
     public void DeactiveBackButton()
     {
-        Transform t = transform.GetChild(0);
-        Transform t2 = t.GetChild(0);
-        GameObject btn = t2.gameObject;
-        btn.GetComponent<Button>().interactable = false;
+        transform.GetChild(0).GetChild(0).gameObject.GetComponent<Button>().interactable = false;
     }
 }
