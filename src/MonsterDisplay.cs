@@ -37,7 +37,7 @@ public class MonsterDisplay : MonoBehaviour {
 			
 			return;
 		}
-		GameObject temp = (GameObject) CacheObject.Instance.GetResourcesLoad("Icons/Icon_" + pathname);
+		GameObject temp = CacheObject.Instance.GetResourcesLoad("Icons/Icon_" + pathname);
 		
 		IconObject.GetComponent<SpriteRenderer>().sprite = temp.GetComponent<ToogleImage>().activeImage;
 		
