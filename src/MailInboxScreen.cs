@@ -93,7 +93,7 @@ public class MailInboxScreen : MenuScreen
 		noMailText.SetActive(!hasMail);
 
 		// Create mail panel
-		for (int rankCounter=0;rankCounter<listMails.Length;rankCounter++) {
+		for (int mailIndex=0;mailIndex<listMails.Length;mailIndex++) {
 
 			GameObject tempDisplay;
 
@@ -104,10 +104,10 @@ public class MailInboxScreen : MenuScreen
 				tempDisplay = Instantiate(mailPanelObject) as GameObject;
 			}
 
-			tempDisplay.name = "Display_"+rankCounter;
+			tempDisplay.name = "Display_"+mailIndex;
 
 			tempDisplay.transform.SetParent(mailList.transform);
-			tempDisplay.GetComponent<PanelMail>().SetPanel(listMails[rankCounter]);
+			tempDisplay.GetComponent<PanelMail>().SetPanel(listMails[mailIndex]);
 
 			tempDisplay.transform.localScale = new Vector3(1,1,1);
 
@@ -117,7 +117,7 @@ public class MailInboxScreen : MenuScreen
 
 			tempDisplay.SetActive(true);
 
-			listDisplays[rankCounter] = tempDisplay;
+			listDisplays[mailIndex] = tempDisplay;
 
 			numDisplay++;
 		}
