@@ -30,50 +30,50 @@ public class MoreThingPopup : PopupScreen {
         type = ctype;
         messageShopText.text = "SHOP";
 		switch (type) {
-            case 1:
+            case Common.Utils.MESSAGE_MORE_GOLD:
                 commentText.text = "You need more Gold.\nGo to shop now?";
                 break;
-            case 2:
+            case Common.Utils.MESSAGE_MORE_GEM:
 				commentText.text = "You need more Gem.\nGo to shop now?";
 				break;
-            case 29:
+            case Common.Utils.MESSAGE_MORE_PUMPKIN:
                 commentText.text = "You need more Pumpkin.\nGo collect them from the event!";
                 messageShopText.text = "SHOW ME";
                 break;
-            case 3:
+            case Common.Utils.MESSAGE_MORE_MANA:
 				commentText.text = "You run out of Mana.\nGo to shop now?";
 				break;
-            case 14:
+            case Common.Utils.MESSAGE_GO_UPGRADE:
                 commentText.text = "Changing team and upgrading the monster "+"will strengthen your team.\nDo you want to go to upgrade now?";
 				messageShopText.text = "EDIT TEAM";
                 break;
-            case 15:
+            case Common.Utils.MESSAGE_GET_MONSTER:
                 commentText.text = "You can get new monster from the shop.\nGo to the shop now?";
                 break;
-            case 20:
+            case Common.Utils.MESSAGE_UPDATE_TEAM:
                 commentText.text = "There are new monsters in inventory.\nGo to Edit Team?";
                 messageShopText.text = "EDIT TEAM";
                 PlayerData.hasShownUpdateTeam = true;
                 break;
-            case 21:
+            case Common.Utils.MESSAGE_SHOP_MONSTER:
                 commentText.text = "You can summon new monsters.\nGo to Shop?";
                 PlayerData.hasShownUpdateTeam = true;
                 break;
-            case 19:
+            case Common.Utils.MESSAGE_BUY_MORE_GEM:
                 commentText.text = "You can buy gem to be able to summon new monster.\nGo to Shop?";
                 PlayerData.hasShownMessageBuyGem = true;
                 break;
-            case 16:
+            case Common.Utils.MESSAGE_FIRST_BUYER:
                 commentText.text = "We have a very special promo for first time spender.\nGo check it out?";
                 PlayerData.hasShownMessageBuyPromo = true;
                 messageShopText.text = "SHOW ME";
                 break;
-            case 17:
+            case Common.Utils.MESSAGE_FIFTH_BUYER:
                 commentText.text = "Loyal Player! We have special offer for you!\nGo check it out?";
                 PlayerData.hasShownMessageBuyPromo = true;
                 messageShopText.text = "SHOW ME";
                 break;
-            case 18:
+            case Common.Utils.MESSAGE_TENTH_BUYER:
                 commentText.text = "Loyal Player! You are back again and we have more special offer!\nGo check it out?";
                 PlayerData.hasShownMessageBuyPromo = true;
                 messageShopText.text = "SHOW ME";
@@ -83,9 +83,9 @@ public class MoreThingPopup : PopupScreen {
 	
 	public void confirmButtonListener() {
         SFXObject.Instance.PlaySoundButton();
-        if (type == 1) {
+        if (type == Common.Utils.MESSAGE_MORE_GOLD) {
 			MainScreen.Instance.GoToShopGold();
-        }else if (type == 2)
+        }else if (type == Common.Utils.MESSAGE_MORE_GEM)
         {
             if (SceneManager.GetActiveScene().name == "SummonMonsterScreen")
             {
@@ -100,21 +100,21 @@ public class MoreThingPopup : PopupScreen {
             {
                 MainScreen.Instance.GoToShopGemOnly();
             }
-        } else if (type == 3)
+        } else if (type == Common.Utils.MESSAGE_MORE_MANA)
         {
             MainScreen.Instance.GoToShopLife();
-        } else if (type == 29)
+        } else if (type == Common.Utils.MESSAGE_MORE_PUMPKIN)
         {
             MainScreen.Instance.ShowEventWindow();
-        } else if (type == 14)
+        } else if (type == Common.Utils.MESSAGE_GO_UPGRADE)
         {
             PlayerData.showUpgradeMonster = true;
             BattleScreen.Instance.CheckGoToMainScreen();
-        } else if (type == 15)
+        } else if (type == Common.Utils.MESSAGE_GET_MONSTER)
         {
             PlayerData.showStoreMonster = true;
             BattleScreen.Instance.CheckGoToMainScreen();
-        } else if (type == 20)
+        } else if (type == Common.Utils.MESSAGE_UPDATE_TEAM)
         {
             if(SceneManager.GetActiveScene().name == "MainScreen")
             {
@@ -124,7 +124,7 @@ public class MoreThingPopup : PopupScreen {
                 PlayerData.showUpgradeMonster = true;
                 SceneManager.LoadScene("MainScreen");
             }
-        } else if (type == 21)
+        } else if (type == Common.Utils.MESSAGE_SHOP_MONSTER)
         {
             if (SceneManager.GetActiveScene().name == "MainScreen")
             {
@@ -134,7 +134,7 @@ public class MoreThingPopup : PopupScreen {
                 PlayerData.showStoreMonster = true;
                 SceneManager.LoadScene("MainScreen");
             }
-        } else if (type == 19)
+        } else if (type == Common.Utils.MESSAGE_BUY_MORE_GEM)
         {
             if (SceneManager.GetActiveScene().name == "MainScreen")
             {
@@ -143,7 +143,7 @@ public class MoreThingPopup : PopupScreen {
             {
                 closeButtonListener();
             }
-        } else if (type == 16)
+        } else if (type == Common.Utils.MESSAGE_FIRST_BUYER)
         {
             if (SceneManager.GetActiveScene().name == "MainScreen")
             {
@@ -153,7 +153,7 @@ public class MoreThingPopup : PopupScreen {
                 closeButtonListener();
             }
             
-        } else if (type == 17)
+        } else if (type == Common.Utils.MESSAGE_FIFTH_BUYER)
         {
             if (SceneManager.GetActiveScene().name == "MainScreen")
             {
@@ -163,7 +163,7 @@ public class MoreThingPopup : PopupScreen {
                 closeButtonListener();
             }
             
-        } else if(type == 18)
+        } else if(type == Common.Utils.MESSAGE_TENTH_BUYER)
         {
             if (SceneManager.GetActiveScene().name == "MainScreen")
             {
@@ -189,7 +189,7 @@ public class MoreThingPopup : PopupScreen {
         {
             SFXObject.Instance.PlaySoundButton();
             gameObject.SetActive(false);
-            if (type == 14 || type == 15)
+            if (type == Common.Utils.MESSAGE_GO_UPGRADE || type == Common.Utils.MESSAGE_GET_MONSTER)
             {
                 BattleScreen.Instance.CheckGoToMainScreen();
             }
