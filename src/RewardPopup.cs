@@ -41,86 +41,86 @@ public class RewardPopup : PopupScreen
 		type = ctype;
 
 		switch (type) {
-		case 1:
+		case Common.Utils.UPGRADE_FIRE:
 			titleText.text = "Spell Upgraded!";	
 			Currency.sprite = RewardSprites[0];
 			break;
-		case 2:
+		case Common.Utils.UPGRADE_BLIZZARD:
 			titleText.text = "Spell Upgraded!";	
 			Currency.sprite = RewardSprites[1];
 			break;
-		case 3:
+		case Common.Utils.UPGRADE_THUNDER:
 			titleText.text = "Spell Upgraded!";	
 			Currency.sprite = RewardSprites[2];
 			break;
-		case 4:
+		case Common.Utils.UPGRADE_VINE:
 			titleText.text = "Spell Upgraded!";	
 			Currency.sprite = RewardSprites[3];
 			break;
-		case 5:
+		case Common.Utils.UPGRADE_HEAL:
 			titleText.text = "Spell Upgraded!";	
 			Currency.sprite = RewardSprites[4];
 			break;
-		case 6:
+		case Common.Utils.UPGRADE_BLACKHOLE:
 			titleText.text = "Spell Upgraded!";	
 			Currency.sprite = RewardSprites[5];
 			break;
-		case 13:
-		case 14:
-		case 15:
-		case 16:
-		case 17:
-		case 18:
+		case Common.Utils.BUY_GOLD_1:
+		case Common.Utils.BUY_GOLD_2:
+		case Common.Utils.BUY_GOLD_3:
+		case Common.Utils.BUY_GOLD_4:
+		case Common.Utils.BUY_GOLD_5:
+		case Common.Utils.BUY_GOLD_6:
 			titleText.text = "Thank You!";
 			Currency.sprite = RewardSprites[6];
 			break;
-		case 7:
-		case 8:
-		case 9:
-		case 10:
-		case 11:
-		case 12:
+		case Common.Utils.BUY_GEM_1:
+		case Common.Utils.BUY_GEM_2:
+		case Common.Utils.BUY_GEM_3:
+		case Common.Utils.BUY_GEM_4:
+		case Common.Utils.BUY_GEM_5:
+		case Common.Utils.BUY_GEM_6:
 			titleText.text = "Thank You!";
 			Currency.sprite = RewardSprites[7];
 			break;
-		case 19:
-		case 20:
-		case 21:
-		case 22:
+		case Common.Utils.BUY_MANA_1:
+		case Common.Utils.BUY_MANA_2:
+		case Common.Utils.BUY_MANA_3:
+		case Common.Utils.BUY_MANA_4:
 			titleText.text = "Thank You!";	
 			Currency.sprite = RewardSprites[8];	
 			break;
-		case 29:
+		case Common.Utils.BUY_INVENTORY:
 			titleText.text = "Inventory Increased!";
 			commentText.text = "You got 5 more space in your inventory.";
 			Currency.sprite = RewardSprites[9];
 			break;
-		case 30:
+		case Common.Utils.SELL_MONSTER:
 			SFXObject.Instance.PlaySoundFX(gemSFX);
 			titleText.text = "Monster Sold!";
 			Currency.sprite = RewardSprites[6];
 			lightingObject.gameObject.SetActive (false);
 			break;
-		case 31:
+		case Common.Utils.BONUS_TUTORIAL:
 			SFXObject.Instance.PlaySoundFX(gemSFX);
 			titleText.text = "Bonus Gem!";
 			Currency.sprite = RewardSprites[7];
 			lightingObject.gameObject.SetActive (true);
 			break;
-		case 32:
+		case Common.Utils.REWARD_GEM:
 			titleText.text = "Bonus Claimed!";
 			Currency.sprite = RewardSprites[7];
 			
 			break;
-		case 33:
+		case Common.Utils.REWARD_GOLD:
 			titleText.text = "Bonus Claimed!";
 			Currency.sprite = RewardSprites[6];
 			break;
-		case 34:
+		case Common.Utils.REWARD_MANA:
 			titleText.text = "Bonus Claimed!";
 			Currency.sprite = RewardSprites[8];
 			break;
-		case 38:
+		case Common.Utils.BONUS_VIDEO:
 			titleText.text = "Thank You!";	
 			Currency.sprite = RewardSprites[7];	
 			break;
@@ -129,7 +129,7 @@ public class RewardPopup : PopupScreen
 	
 	public void confirmButtonListener()
 	{
-		if(type == 29)
+		if(type == Common.Utils.BUY_INVENTORY)
 		{
 			SFXObject.Instance.PlaySoundButton();
 			Common.Utils.SaveData();
@@ -145,7 +145,7 @@ public class RewardPopup : PopupScreen
 			}
 		}
 
-		else if(type == 38)
+		else if(type == Common.Utils.BONUS_VIDEO)
 		{
 			SFXObject.Instance.PlaySoundButton();
 			Common.Utils.SaveData();
@@ -156,7 +156,7 @@ public class RewardPopup : PopupScreen
 			}
 		}
 
-		else if(type == 31)
+		else if(type == Common.Utils.BONUS_TUTORIAL)
 		{
 			SFXObject.Instance.PlaySoundButton();
 			PlayerData.ReceiveGem(20);
@@ -170,7 +170,7 @@ public class RewardPopup : PopupScreen
 			Common.Utils.SaveData();
 			this.gameObject.SetActive(false);
 			
-			if(type == 30)
+			if(type == Common.Utils.SELL_MONSTER)
 			{
 				SummonMonsterScreen.Instance.GoToMainScreen();
 			}
@@ -186,7 +186,7 @@ public class RewardPopup : PopupScreen
 			Common.Utils.SaveData();
 			this.gameObject.SetActive(false);
 			
-			if(type == 30)
+			if(type == Common.Utils.SELL_MONSTER)
 			{					
 				BattleScreen.Instance.ExecuteLastCondition();
 			}
