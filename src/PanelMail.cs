@@ -95,17 +95,17 @@ public class PanelMail : MonoBehaviour {
 
 			switch (extMail[0]) {
 				case "go":
-				itemIndex = 33;
+				itemIndex = Common.Utils.REWARD_GOLD;
 				type = "Gold";
 				PlayerData.ReceiveMoney(num);
 				break;
 				case "gm":
-				itemIndex = 32;
+				itemIndex = Common.Utils.REWARD_GEM;
 				type = "Gem";
 				PlayerData.ReceiveGem(num);
 				break;
 				case "mn":
-				itemIndex = 34;
+				itemIndex = Common.Utils.REWARD_MANA;
 				type = "Mana";
 				PlayerData.ReceiveLife(num);
 				break;
