@@ -183,7 +183,7 @@ public class MainScreenForTutorial : MainScreen {
             tappingButton.SetActive(false);
             vala.SetActive(false);
             valaBuble.SetActive(false);
-            popupMessageReward.GetComponent<RewardPopup>().SetComment("You got 20 gems!", 31);
+            popupMessageReward.GetComponent<RewardPopup>().SetComment("You got 20 gems!", Common.Utils.BONUS_TUTORIAL);
             popupMessageReward.GetComponent<RewardPopup>().Show(true);
             App.GetInstance().tutorialUpgradeEnd = true;
             PlayerData.hasTutorial = false;
