@@ -85,7 +85,7 @@ public class PanelMail : MonoBehaviour {
 	
 	public void ShowRewardMessage() {
 		MainScreen.Instance.dSuccessServiceContinue-=ShowRewardMessage;
-		int itemIndex = -1;
+		int rewardType = -1;
 		int num = 0;
 		string strBonus=string.Empty;
 		if (cMail.bonus != string.Empty) {
@@ -95,27 +95,27 @@ public class PanelMail : MonoBehaviour {
 
 			switch (extMail[0]) {
 				case "go":
-				itemIndex = Common.Utils.REWARD_GOLD;
+				rewardType = Common.Utils.REWARD_GOLD;
 				type = "Gold";
 				PlayerData.ReceiveMoney(num);
 				break;
 				case "gm":
-				itemIndex = Common.Utils.REWARD_GEM;
+				rewardType = Common.Utils.REWARD_GEM;
 				type = "Gem";
 				PlayerData.ReceiveGem(num);
 				break;
 				case "mn":
-				itemIndex = Common.Utils.REWARD_MANA;
+				rewardType = Common.Utils.REWARD_MANA;
 				type = "Mana";
 				PlayerData.ReceiveLife(num);
 				break;
 			}
 			strBonus = "You claimed "+ num +" "+type + ".";
 		}
-		if (itemIndex!= -1) {	
+		if (rewardType!= -1) {	
 			SFXObject.Instance.PlaySoundFX(sfxReward);
 			MainScreen.Instance.GoToMessageReward();
-			RewardPopup.Instance.SetComment(strBonus, itemIndex);
+			RewardPopup.Instance.SetComment(strBonus, rewardType);
 		}
 	}
 }
