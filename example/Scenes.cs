@@ -55,7 +55,7 @@ public static class Scenes
 			{ "BattleScreen.pauseScreen", typeof(PausePopUp) },
 		};
 
-		// "OwnerType.field" -> length of that array of placeholders (where a job indexes it)
+		// "OwnerType.field" -> length of that array of placeholders (where the code indexes it)
 		Engine.arrayLengths = new Dictionary<string, int> {
 			// menus
 			{ "MainScreen.lifes", 5 },
