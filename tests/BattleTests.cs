@@ -106,7 +106,7 @@ public class BattleTests : IDisposable
 		Tap(MainBoard.COLS / 2, MainBoard.ROWS / 2);
 	}
 
-	// --- jobs ---
+	// --- battles ---
 
 	[Fact]
 	public void Stage1FromTheMainScreenSpendsALifeTellsItsStoryAndHintThenStarts()

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The main screen's windows (issue 6): each job through the screens' own listeners, as the scene's buttons call them.
+// The main screen's windows, each used through the screens' own listeners, as the scene's buttons call them.
 public class MenuTests
 {
 	List<string> logs = new List<string>();

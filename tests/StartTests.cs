@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The start (issue 3): the first scenes from SplashScreen, through the scene table and the engine stand-in, in offline mode.
+// The start: the first scenes from SplashScreen, through the scene table and the engine stand-in, in offline mode.
 public class StartTests
 {
 	List<string> logs = new List<string>();
