@@ -544,7 +544,7 @@ public class BattleScreen : MonoBehaviour
 	{
 		if (timerLoading >= 0) {
 			timerLoading += Time.deltaTime;
-			if (timerLoading >= 20f) {
+			if (timerLoading >= Utils.LONG_TO_WAIT) {
 				//Disconnected State
 				timerLoading = -1;
 				GAMESTATE = STATE_DISCONNECT;

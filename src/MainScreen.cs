@@ -911,7 +911,7 @@ public class MainScreen : MonoBehaviour
         if (timerLoading >= 0)
         {
             timerLoading += Time.deltaTime;
-            if (timerLoading >= 20f)
+            if (timerLoading >= Common.Utils.LONG_TO_WAIT)
             {
                 timerLoading = -1.0f;
                 GAMESTATE = STATE_DISCONNECT;

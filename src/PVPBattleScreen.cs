@@ -96,7 +96,7 @@ public class PVPBattleScreen : MenuScreen {
 	protected void CheckLongLoading(){
 		if ( timerLoading >= 0){
 			timerLoading += Time.deltaTime;
-			if ( timerLoading >= 20f ){
+			if ( timerLoading >= Common.Utils.LONG_TO_WAIT ){
 				CloseLoading();
 				MainScreen.Instance.ShowMessage(MainScreen.ERROR_TYPE.CONNECT_PVP);
 			}
