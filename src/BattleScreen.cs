@@ -556,7 +556,7 @@ public class BattleScreen : MonoBehaviour
 	{
 		GAMESTATE = STATE_RUNNING;
 		HideLoading ();
-		popupMessage.GetComponent<MessagePopup> ().SetComment (6);
+		popupMessage.GetComponent<MessagePopup> ().SetComment (Utils.MESSAGE_NO_CONN);
 	}
 
 	protected virtual void SuccessServiceContinue ()
@@ -592,7 +592,7 @@ public class BattleScreen : MonoBehaviour
 		totalNeededGem = gemPrice;
 		totalNeededSpace = remainInv;
 		PlayerData.curPriceForFuseOrSell = gemPrice;
-		popupMessageMore.GetComponent<MoreInventoryPopupInResult> ().SetComment ("You need more space for your inventory. Buy " + remainInv + " more space?", 29);
+		popupMessageMore.GetComponent<MoreInventoryPopupInResult> ().SetComment ("You need more space for your inventory. Buy " + remainInv + " more space?", Utils.BUY_INVENTORY);
 		popupMessageMore.GetComponent<MoreInventoryPopupInResult> ().sellPrice.text = gemPrice.ToString ();
 		popupMessageMore.GetComponent<MoreInventoryPopupInResult> ().Show (true);
 	}
@@ -604,7 +604,7 @@ public class BattleScreen : MonoBehaviour
 
 	public void ShowMessageMoreGem ()
 	{
-		popupMessageMoreGem.GetComponent<MoreThingPopup> ().SetComment (2);
+		popupMessageMoreGem.GetComponent<MoreThingPopup> ().SetComment (Utils.MESSAGE_MORE_GEM);
 		popupMessageMoreGem.GetComponent<MoreThingPopup> ().Show (true);
 	}
 
@@ -615,7 +615,7 @@ public class BattleScreen : MonoBehaviour
 
 	public void ShowMessageReward ()
 	{
-		popupMessageReward.GetComponent<RewardPopup> ().SetComment (string.Empty, 29);
+		popupMessageReward.GetComponent<RewardPopup> ().SetComment (string.Empty, Utils.BUY_INVENTORY);
 		popupMessageReward.GetComponent<RewardPopup> ().Show (true);
 	}
 
@@ -758,7 +758,7 @@ public class BattleScreen : MonoBehaviour
 				newGuys [i] = 0;
 			}
 			PlayerData.ReceiveMoney (retVal);
-			popupMessageReward.GetComponent<RewardPopup> ().SetComment ("You got " + retVal + " golds", 30);
+			popupMessageReward.GetComponent<RewardPopup> ().SetComment ("You got " + retVal + " golds", Utils.SELL_MONSTER);
 			popupMessageReward.GetComponent<RewardPopup> ().Show (true);
 			return false;
 		} else {
@@ -812,7 +812,7 @@ public class BattleScreen : MonoBehaviour
 			this.dSuccessServiceContinue += FinishToRetry;
 			SavePlayData ();
 		} else {
-			popupMessage.GetComponent<MessagePopup> ().SetComment (8);
+			popupMessage.GetComponent<MessagePopup> ().SetComment (Utils.MESSAGE_NO_LIFE);
 		}
 	}
 
@@ -952,7 +952,7 @@ public class BattleScreen : MonoBehaviour
 	{
 		MainBoardData.lockPuzzle = true;
 		MainBoardData.stateMacine = "paused";
-		popupMessage.GetComponent<MessagePopup> ().SetComment (10);
+		popupMessage.GetComponent<MessagePopup> ().SetComment (Utils.MESSAGE_SERVER_DISCON);
 	}
 
 	public void CloseBattle ()
@@ -1032,13 +1032,13 @@ public class BattleScreen : MonoBehaviour
 
 	public void ShowMessageBuyMonster ()
 	{
-		popupMessageMoreGem.GetComponent<MoreThingPopup> ().SetComment (15);
+		popupMessageMoreGem.GetComponent<MoreThingPopup> ().SetComment (Utils.MESSAGE_GET_MONSTER);
 		popupMessageMoreGem.GetComponent<MoreThingPopup> ().Show (true);
 	}
 
 	public void ShowMessageUpgradeTeam ()
 	{
-		popupMessageMoreGem.GetComponent<MoreThingPopup> ().SetComment (14);
+		popupMessageMoreGem.GetComponent<MoreThingPopup> ().SetComment (Utils.MESSAGE_GO_UPGRADE);
 		popupMessageMoreGem.GetComponent<MoreThingPopup> ().Show (true);
 	}
 
@@ -1087,17 +1087,17 @@ public class BattleScreen : MonoBehaviour
 	{
 		SFXObject.Instance.PlaySoundFX (this.rewardSFX);
 		PlayerData.ReceiveGem (1);
-		popupMessageReward.GetComponent<RewardPopup> ().SetComment ("You Got 1 Gem", 38);
+		popupMessageReward.GetComponent<RewardPopup> ().SetComment ("You Got 1 Gem", Utils.BONUS_VIDEO);
 		popupMessageReward.GetComponent<RewardPopup> ().Show (true);
 	}
 
 	public void SkipMessageRewardVideo ()
 	{
-		popupMessage.GetComponent<MessagePopup> ().SetComment (28);
+		popupMessage.GetComponent<MessagePopup> ().SetComment (Utils.MESSAGE_VIDEO_SKIPPED);
 	}
 
 	public void FailMessageRewardVideo ()
 	{
-		popupMessage.GetComponent<MessagePopup> ().SetComment (27);
+		popupMessage.GetComponent<MessagePopup> ().SetComment (Utils.MESSAGE_VIDEO_UNAVAILABLE);
 	}
 }

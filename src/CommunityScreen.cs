@@ -15,13 +15,13 @@ public class CommunityScreen : MenuScreen {
         }
         else
         {
-            MainScreen.Instance.ShowMessage(22);
+            MainScreen.Instance.ShowMessage(Common.Utils.MESSAGE_MUST_BE_ONLINE);
         }
     }
 
 	public void guildButtonListener() {
         SFXObject.Instance.PlaySoundButton();
-        MainScreen.Instance.ShowMessage(7);
+        MainScreen.Instance.ShowMessage(Common.Utils.MESSAGE_NOT_READY);
 	}
 
 	public void announceButtonListener() {

@@ -16,7 +16,7 @@ public class ConfirmFusePopup : PopupScreen {
 		
 		if (PlayerData.curPriceForFuseOrSell > PlayerData.stat_money) {
 			MainScreen.Instance.GotoMessageMore();
-			MoreThingPopup.Instance.SetComment(1);
+			MoreThingPopup.Instance.SetComment(Common.Utils.MESSAGE_MORE_GOLD);
 			PlayerData.ClearFusionMaterial();
 		} else {
 			

@@ -58,7 +58,7 @@ public class ConfirmPayPopup : PopupScreen {
 		if (type == 1 || type == 2 || type == 3 || type == 4 || type == 5 || type == 6) { // skill
 			if (PlayerData.curPriceForFuseOrSell > PlayerData.stat_money) {
 				MainScreen.Instance.GotoMessageMore();
-				MoreThingPopup.Instance.SetComment(1);
+				MoreThingPopup.Instance.SetComment(Common.Utils.MESSAGE_MORE_GOLD);
 			} else {
 				PlayerData.UpgradeCharacter(type);
 				PlayerData.ReduceMoney(PlayerData.curPriceForFuseOrSell);
@@ -94,7 +94,7 @@ public class ConfirmPayPopup : PopupScreen {
 		} else if (type == 23) { // normal
 			if (PlayerData.curPriceForFuseOrSell > PlayerData.stat_money) {
 				MainScreen.Instance.GotoMessageMore();
-				MoreThingPopup.Instance.SetComment(1);
+				MoreThingPopup.Instance.SetComment(Common.Utils.MESSAGE_MORE_GOLD);
 			} else {
 				PlayerData.curChosenMonsterIndex = type;
 				PlayerData.ReduceMoney(PlayerData.curPriceForFuseOrSell);
@@ -108,7 +108,7 @@ public class ConfirmPayPopup : PopupScreen {
 		} else if (type == 24 || type == 25 || type == 26 || type == 27) { // gem summon
 			if (PlayerData.curPriceForFuseOrSell > PlayerData.stat_gem) {
 				MainScreen.Instance.GotoMessageMore();
-				MoreThingPopup.Instance.SetComment(2);
+				MoreThingPopup.Instance.SetComment(Common.Utils.MESSAGE_MORE_GEM);
 			} else {
 				PlayerData.curChosenMonsterIndex = type;
 				PlayerData.ReduceGem(PlayerData.curPriceForFuseOrSell);
@@ -118,7 +118,7 @@ public class ConfirmPayPopup : PopupScreen {
 		else if (type == 39) { // pumpkin summon
 			if (PlayerData.curPriceForFuseOrSell > PlayerData.totalPumpkin) {
 				MainScreen.Instance.GotoMessageMore();
-				MoreThingPopup.Instance.SetComment(29);
+				MoreThingPopup.Instance.SetComment(Common.Utils.MESSAGE_MORE_PUMPKIN);
 			} else {
 				PlayerData.curChosenMonsterIndex = type;
 				PlayerData.ReducePumpkin(PlayerData.curPriceForFuseOrSell);
@@ -128,7 +128,7 @@ public class ConfirmPayPopup : PopupScreen {
 		}else if (type == 19 || type == 20 || type == 21 || type == 22) {
 			if (PlayerData.curPriceForFuseOrSell > PlayerData.stat_gem) {
 				MainScreen.Instance.GotoMessageMore();
-				MoreThingPopup.Instance.SetComment(2);
+				MoreThingPopup.Instance.SetComment(Common.Utils.MESSAGE_MORE_GEM);
 			} else {
 				int mana = 0;
 				switch (type) {
@@ -154,7 +154,7 @@ public class ConfirmPayPopup : PopupScreen {
 		} else if (type == 13 || type == 14 || type == 15 || type == 16 || type == 17 || type == 18) {
 			if (PlayerData.curPriceForFuseOrSell > PlayerData.stat_gem) {
 				MainScreen.Instance.GotoMessageMore();
-				MoreThingPopup.Instance.SetComment(2);
+				MoreThingPopup.Instance.SetComment(Common.Utils.MESSAGE_MORE_GEM);
 			} else {
 				int gold = 0;
 				switch (type) {

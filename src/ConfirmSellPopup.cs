@@ -19,7 +19,7 @@ public class ConfirmSellPopup : PopupScreen {
 		PlayerData.RearrangeInventory();
 		
 		MainScreen.Instance.GoToMessageReward();
-		RewardPopup.Instance.SetComment("You got "+ price +" golds", 30);
+		RewardPopup.Instance.SetComment("You got "+ price +" golds", Common.Utils.SELL_MONSTER);
 		
 		closeButtonListener();
 	}

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 public class MoreInventoryPopup : ConfirmPayPopup {
 	public override void cancelButtonListener() {
 		SFXObject.Instance.PlaySoundButton ();
-		if (type == 29) {
+		if (type == Common.Utils.BUY_INVENTORY) {
 			SummonMonsterScreen.Instance.GoToMainScreen();
 		} else {
 			this.gameObject.SetActive (false);
@@ -14,7 +14,7 @@ public class MoreInventoryPopup : ConfirmPayPopup {
 
 	public override void confirmButtonListener() {
 		SFXObject.Instance.PlaySoundButton ();
-		if (type == 29) {
+		if (type == Common.Utils.BUY_INVENTORY) {
 			if(PlayerData.stat_gem < 1){
 				SummonMonsterScreen.Instance.ShowMessageMoreGem();
 			}else{	

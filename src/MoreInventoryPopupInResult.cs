@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 public class MoreInventoryPopupInResult : ConfirmPayPopup {
 	public override void cancelButtonListener() {
 		SFXObject.Instance.PlaySoundButton ();
-		if (type == 29) {
+		if (type == Common.Utils.BUY_INVENTORY) {
 			BattleScreen.Instance.MoreInventoryResult();
 		} else {
 			this.gameObject.SetActive (false);
@@ -14,7 +14,7 @@ public class MoreInventoryPopupInResult : ConfirmPayPopup {
 
 	public override void confirmButtonListener() {
 		SFXObject.Instance.PlaySoundButton ();
-		if (type == 29) {
+		if (type == Common.Utils.BUY_INVENTORY) {
 			if (PlayerData.stat_gem < PlayerData.curPriceForFuseOrSell) {
 				BattleScreen.Instance.ShowMessageMoreGem();
 			} else {

@@ -315,7 +315,7 @@ public class SummonMonsterScreen : MonoBehaviour
 			if (PlayerData.TotalMonsterInInventory () == PlayerData.inventory.Length && totalMonsterLeft() > 0) {
 				int moneyReceived = moneyForMonsterLeft();
 				PlayerData.ReceiveMoney(moneyReceived);
-				popupMessageReward.GetComponent<RewardPopup> ().SetComment ("You got " + moneyReceived + " golds", 30);
+				popupMessageReward.GetComponent<RewardPopup> ().SetComment ("You got " + moneyReceived + " golds", Utils.SELL_MONSTER);
 				popupMessageReward.GetComponent<RewardPopup> ().Show (true);
 			} else {
 				if(totalMonsterLeft() > 0){
@@ -352,7 +352,7 @@ public class SummonMonsterScreen : MonoBehaviour
 	// MessageMore
 	public void ShowMessageMore ()
 	{
-		popupMessageMore.GetComponent <MoreInventoryPopup> ().SetComment ("You need more space for your inventory. Buy 5 more space?", 29);
+		popupMessageMore.GetComponent <MoreInventoryPopup> ().SetComment ("You need more space for your inventory. Buy 5 more space?", Utils.BUY_INVENTORY);
 		popupMessageMore.GetComponent <MoreInventoryPopup> ().Show (true);
 	}
 
@@ -364,7 +364,7 @@ public class SummonMonsterScreen : MonoBehaviour
 	// MessageMoreGem
 	public void ShowMessageMoreGem ()
 	{
-		popupMessageMoreGem.GetComponent <MoreThingPopup> ().SetComment (2);
+		popupMessageMoreGem.GetComponent <MoreThingPopup> ().SetComment (Utils.MESSAGE_MORE_GEM);
 		popupMessageMoreGem.GetComponent <MoreThingPopup> ().Show (true);
 	}
 
@@ -376,7 +376,7 @@ public class SummonMonsterScreen : MonoBehaviour
 	// Message Reward
 	public void ShowMessageReward ()
 	{
-		popupMessageReward.GetComponent <RewardPopup> ().SetComment (string.Empty, 29);
+		popupMessageReward.GetComponent <RewardPopup> ().SetComment (string.Empty, Utils.BUY_INVENTORY);
 		popupMessageReward.GetComponent <RewardPopup> ().Show (true);
 	}
 
