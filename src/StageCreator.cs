@@ -87,18 +87,7 @@ public class StageCreator : MonoBehaviour {
 			}
 		}
 
-		Dictionary.StageEntry stageentry;
-		if (SceneManager.GetActiveScene ().name == "GameAreaTutorial") {
-			stageentry = Dictionary.StageDict.tutorStageEntry;
-		} else {
-			if (StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE) {
-				stageentry = Dictionary.StageDict
-					.HalloweenStages [StageData.currentChosenLevel - 1];
-			} else {
-				stageentry = Dictionary.StageDict
-					.stages [StageData.currentChosenLevel - 1];
-			}
-		}
+		Dictionary.StageEntry stageentry = Utils.GetStageEntry ();
 			
 		instance.shamanPlayer.transform.localPosition = new Vector3(stageentry.LandPos-stageentry.TotemFar/2f,8.3f,0);
 		instance.shamanPlayer.GetComponent<Monsters>().SetHpPureDirectly( PlayerData.stat_hp );
@@ -132,19 +121,7 @@ public class StageCreator : MonoBehaviour {
 	
 	private void SetEnemyStats(){
 		BattlePlay instance = BattlePlay.Instance;
-		Dictionary.StageEntry stageentry;
-
-		if(SceneManager.GetActiveScene().name == "GameAreaTutorial"){
-			stageentry = Dictionary.StageDict.tutorStageEntry;
-		}else{
-			if (StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE) {
-				stageentry = Dictionary.StageDict
-					.HalloweenStages[StageData.currentChosenLevel - 1];
-			}else{
-				stageentry = Dictionary.StageDict
-					.stages[StageData.currentChosenLevel - 1];
-			}
-		}
+		Dictionary.StageEntry stageentry = Utils.GetStageEntry ();
 
 		int varTotal = stageentry.TotalMonsterType;
 		instance.enemyCall = stageentry.EnemyPattern;

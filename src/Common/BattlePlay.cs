@@ -64,21 +64,7 @@ namespace Common{
 		}
 
         protected void SetBackground(){
-            Dictionary.StageEntry stage;
-            if(UnityEngine.SceneManagement.SceneManager.GetActiveScene ().name=="GameAreaTutorial")
-            {
-                stage = Dictionary.StageDict.tutorStageEntry;
-            }
-            else if(StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE)
-            {
-                stage = Dictionary.StageDict.HalloweenStages[StageData.currentChosenLevel-1];
-            }
-            else
-            {
-                stage = Dictionary.StageDict.stages[StageData.currentChosenLevel-1];
-            }
-
-            SetBackground(stage.typeBG);
+            SetBackground(Utils.GetStageEntry().typeBG);
         } //SetBackground()
 		public virtual void SetStageFromCreator(){
 			Utils.Log( "Set Stage From Creator "+typeStage);

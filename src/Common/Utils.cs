@@ -917,36 +917,12 @@ namespace Common
 
         public static Vector3 shamanPlayerLocation()
         {
-            Dictionary.StageEntry stageEntry;
-            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameAreaTutorial")
-            {
-                stageEntry = Dictionary.StageDict.tutorStageEntry;
-            }
-            else if (StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE)
-            {
-                stageEntry = Dictionary.StageDict.HalloweenStages[StageData.currentChosenLevel - 1];
-            }
-            else
-            {
-                stageEntry = Dictionary.StageDict.stages[StageData.currentChosenLevel - 1];
-            }
+            Dictionary.StageEntry stageEntry = GetStageEntry();
             return new Vector3(stageEntry.LandPos - stageEntry.TotemFar/2.0f, 8.6f, 0.0f);
         }
         public static Vector3 shamanEnemyLocation()
         {
-            Dictionary.StageEntry stageEntry;
-            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameAreaTutorial")
-            {
-                stageEntry = Dictionary.StageDict.tutorStageEntry;
-            }
-            else if (StageData.statusStageType == StageData.HALLOWEEN_EVENT_STAGE)
-            {
-                stageEntry = Dictionary.StageDict.HalloweenStages[StageData.currentChosenLevel - 1];
-            }
-            else
-            {
-                stageEntry = Dictionary.StageDict.stages[StageData.currentChosenLevel - 1];
-            }
+            Dictionary.StageEntry stageEntry = GetStageEntry();
             return new Vector3(stageEntry.LandPos + stageEntry.TotemFar/2.0f, 8.6f, 0.0f);
         }
 
