@@ -183,6 +183,6 @@ public class EditTeamScreen : MenuScreen {
     }
     public void DeactiveBackButton()
     {
-        transform.GetChild(0).GetChild(0).gameObject.GetComponent<Button>().interactable = false;
+        transform.GetChild(0).GetChild(0).GetComponent<Button>().interactable = false;
     }
 }

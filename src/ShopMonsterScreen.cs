@@ -190,7 +190,7 @@ public class ShopMonsterScreen : MenuScreen
 
 	public void setBackBtnoff()
 	{
-		transform.GetChild (1).GetChild (0).gameObject.GetComponent<Button> ().interactable = false;
+		transform.GetChild (1).GetChild (0).GetComponent<Button> ().interactable = false;
 	}
 
 }
